@@ -1,0 +1,132 @@
+using UnityEngine;
+using TouchScript.Gestures;
+using LeanTween = LTween.LTween;
+
+[AddComponentMenu("K HUD/KSprite")]
+public class KSprite : KGUI
+{
+    private string _spriteName;
+    public string CollectionPath;
+	public bool MakeBoxCollider;
+	public bool CalculateNormals;
+        
+    private tk2dSprite _sprite;
+
+    public string SpriteName
+    {
+        get
+        {
+            return _spriteName;
+        }
+        set
+        {
+            _spriteName = value;
+            if (_isLoaded && Sprite != null)
+            {
+                var data = Resources.Load(CollectionPath, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
+                Sprite.SetSprite(data, _spriteName);
+            }
+        }
+    }
+
+    public override int SortingOrder
+    {
+        get
+        {
+            return base.SortingOrder;
+        }
+        set
+        {
+            base.SortingOrder = value;
+            if (_isLoaded)
+            {
+                Sprite.SortingOrder = value;
+            }
+        }
+    }
+
+    public override int Layer {
+        get {
+            return base.Layer;
+        }
+        set {
+            base.Layer = value;
+            if(_isLoaded) {
+                Sprite.gameObject.layer = value;
+            }
+        }
+    }
+    
+    public virtual tk2dBaseSprite Sprite
+    {
+        get
+        {
+            if (!_isLoaded) 
+            {
+                Load();
+            }
+            return _sprite;
+        }
+    }
+
+    public void ReloadSprite()
+    {
+        var data = Resources.Load(CollectionPath, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
+        Sprite.SetSprite(data, SpriteName);
+    }
+
+    public override void Load()
+	{
+		throw new System.NotSupportedException("Loading KSprite without parameters doesn't supported!");
+	}
+    
+	public virtual void Load(string collection, string sprite)
+	{
+        CollectionPath = collection;
+        SpriteName = sprite;
+        var data = Resources.Load(CollectionPath, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
+        _sprite = gameObject.AddComponent<tk2dSprite>();
+        _sprite.SetSprite(data, SpriteName);
+        _sprite.SortingOrder = SortingOrder;
+        _sprite.gameObject.layer = Layer;
+        _sprite.color = Color;
+		if(CalculateNormals)
+		{
+			Mesh mesh = gameObject.GetComponent<MeshFilter>().mesh;
+			mesh.RecalculateNormals();
+		}
+		if(MakeBoxCollider)
+        {
+            gameObject.AddComponent<BoxCollider2D>();
+        }
+        base.Load();
+	}
+	
+	public override Vector2 Size 
+    {
+        get
+        {
+            return Sprite.GetBounds().size;
+        }
+        set
+        {
+			throw new System.NotImplementedException("You can not set a KSprite size!");
+        }
+    }
+	
+	public override Color Color 
+    {
+        get
+        {
+            return base.Color;
+        }
+        set
+        {
+            base.Color = value;
+            if(_isLoaded)
+            {
+                Sprite.color = value;
+            }
+        }
+    }
+}

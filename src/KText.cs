@@ -1,0 +1,216 @@
+using LeanTween = LTween.LTween;
+using UnityEngine;
+
+[AddComponentMenu("K HUD/KText")]
+public class KText : KGUI
+{
+    public string FontPath;
+
+    public Vector2 Margin = Vector2.zero;
+    
+    private TextLabel.HorizontalAlignment _horizontal;
+    private TextLabel.VerticalAlignment _vertical;
+    private int _fontSize;
+    
+    private string _text = "0";
+    private float _maxWidth;
+    [HideInInspector]
+    public TextLabel Label;
+
+	public bool StartFadingFromCurrentA;
+
+    private int _spasingX;
+    private int _spasingY;
+    
+    public TextLabel.HorizontalAlignment HorizontalAlignment
+    {
+        get
+        {
+            return _horizontal;
+        }
+        set
+        {
+            _horizontal = value;
+            if (Label != null)
+            {
+                Label.Horizontal = value;
+            }
+        }
+    }
+
+    public TextLabel.VerticalAlignment VerticalAlignment
+    {
+        get
+        {
+            return _vertical;
+        }
+        set
+        {
+            _vertical = value;
+            if (Label != null)
+            {
+                Label.Vertical = value;
+            }
+        }
+    }
+
+    public int FontSize
+    {
+        get
+        {
+            return _fontSize;
+        }
+        set
+        {
+            _fontSize = value;
+            if (Label != null)
+            {
+                Label.FontSize = value;
+            }
+        }
+    }
+    
+    public override int SortingOrder
+    {
+        get
+        {
+            return base.SortingOrder;
+        }
+        set
+        {
+            base.SortingOrder = value;
+            if (_isLoaded)
+            {
+                Label.SortingOrder = value;
+            }
+        }
+    }
+    
+    public override int Layer {
+        get {
+            return base.Layer;
+        }
+        set {
+            base.Layer = value;
+            if(_isLoaded) {
+                gameObject.layer = value;
+            }
+        }
+    }
+
+    public override void Load()
+    {
+        if (_isLoaded)
+        {
+            return;
+        }
+        Label = gameObject.AddComponent<TextLabel>();
+        Label.Font = Resources.Load<Font>(FontPath);
+		if(FontPath == "Fonts/MACHIN-3")
+			Label.SpacingY = 5;
+        Label.FontSize = FontSize;
+        Label.Text = Text;
+        Label.Color = _color;
+        Label.SpacingX = _spasingX;
+        Label.SpacingY = _spasingY;
+        Label.Horizontal = HorizontalAlignment;
+        Label.Vertical = VerticalAlignment;
+        Label.SortingOrder = SortingOrder;
+        Label.gameObject.layer = Layer;
+        Label.MaxWidth = (int)(_maxWidth * Alpha.SceneController.Instance.PixelsPerMeter);
+        base.Load();
+    }
+    
+    public void UpdateNow()
+    {
+        Label.Update();
+    }
+    
+    public override Vector2 Size 
+    {
+        get
+        {
+            return Label.Size + Margin;
+        }
+    }
+    
+    public override Color Color
+    {
+        get
+        {
+            return _color;
+        }
+        set
+        {
+            _color = value;
+            if (Label != null)
+            {
+                Label.Color = value;
+            }
+        }
+    }
+
+    public string Text
+    {
+        get
+        {
+            return _text;
+        }
+        set
+        {
+            _text = value;
+            if (Label != null)
+            {
+                Label.Text = value;
+            }
+        }
+    }
+    
+    public int SpacingX
+    {
+        get
+        {
+            return _spasingX;
+        }
+        set
+        {
+            _spasingX = value;
+            if (Label != null)
+            {
+                Label.SpacingX = value;
+            }
+        }
+    }
+
+    public int SpacingY
+    {
+        get
+        {
+            return _spasingY;
+        }
+        set
+        {
+            _spasingY = value;
+            if (Label != null)
+            {
+                Label.SpacingY = value;
+            }
+        }
+    }
+    
+    public float MaxWidth
+    {
+        get
+        {
+            return _maxWidth;
+        }
+        set
+        {
+            _maxWidth = value;
+            if (Label != null)
+            {
+                Label.MaxWidth = (int)(value * Alpha.SceneController.Instance.PixelsPerMeter);
+            }
+        }
+    }
+}
