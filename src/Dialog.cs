@@ -17,7 +17,7 @@ public class Dialog : KGUI, IBackCatcher
 
 	public DialogHandler OnCloseHandler { get; set; }
 
-	public Action CallBack { get; set; }
+	public System.Action CallBack { get; set; }
 
 	public DialogResult DefaultCloseAnswer = DialogResult.Cancel;
 
@@ -100,7 +100,7 @@ public class Dialog : KGUI, IBackCatcher
 		OnCloseHandler(res);
 	}
 
-	public virtual Action OnBackButtonPressed
+	public virtual System.Action OnBackButtonPressed
 	{
 		get
 		{

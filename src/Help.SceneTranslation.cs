@@ -75,7 +75,7 @@ public class SceneTranslatorManager : MonoBehaviour
 
     private bool _animationInProgress;
     private bool _transitionInProgress;
-    private Action _callback;
+    private System.Action _callback;
 
     private static SceneTranslatorManager _instance = null;
     public static SceneTranslatorManager Instance
@@ -181,7 +181,7 @@ public class SceneTranslatorManager : MonoBehaviour
     }
 
 
-    public void AddCallback(Action callback)
+    public void AddCallback(System.Action callback)
     {
         _callback += callback;
     }

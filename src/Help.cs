@@ -3,11 +3,13 @@ using UnityEngine;
 using ralnoBex.Ads;
 using SmartLocalization;
 using System.Collections.Generic;
+using Alpha;
 /// <summary>
 /// This is a help class that provides common game helpers.
 /// </summary>
 public static class Help
 {
+    public const int UI_LAYER = Dialog.LAYER;
     private static tk2dCamera _camera;
     private static Vector3 _screenSize;
     private static Vector3 _screenCenter;
@@ -408,8 +410,8 @@ public static class Help
                 "LIFE",
                 dialogResult, true,
                 VideoOfferButton.Create(Vector2.zero, InAppOfferFlags.Autoload).Button,
-                cancelButton: null,
-                buttonOneColor: new Color(0.05f, 0.65f, 0.458f));
+                button2: null,
+                backColour: new Color(0.05f, 0.65f, 0.458f));
 
         offerDialog.ButtonTwo.Load("", DialogButton.Type.Coins, "button_blue", price);
 

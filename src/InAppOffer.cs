@@ -159,7 +159,7 @@ public class InAppOffer : GameOffer
                         success = (offers[i].Product.State == uxIapProductState.Updated);
                     }
 
-                    var productArgs = new IapEventArgs(success ? IapResultCodes.Ok : IapResultCodes.Error);
+                    var productArgs = new IapEventArgs(success ? IapResultCodes.Ok : IapResultCodes.Failed);
                     productArgs.Products = new uxIapProduct[] { offers[i].Product };
 
                     offers[i].OnProductsDataResponse(sender, productArgs);

@@ -229,7 +229,7 @@ public class Level : ActionWrapper
 
         DialogHandler onClose = result =>
         {
-            if (result == DialogResult.YES)
+            if (result == DialogResult.Positive)
             {
                 btn.RunAction(new ActionOpacityTo(0,0.1f));
                 pig.RunAction(new ActionOpacityTo(0, 0.1f));

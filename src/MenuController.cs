@@ -13,7 +13,7 @@ using UnityEngine;
 
 
 
-public class MenuController : KGUI
+public class MenuController : KGUI, IBackCatcher
 {
 	protected MenuPage _currentPageObject;
 	protected bool _inSwitchAction;
@@ -82,6 +82,7 @@ public class MenuController : KGUI
 		if (_currentPageObject == null)
 		{
 			_currentPageObject = _nextPage;
+			BackButtonHelper.Instance.Add(this);
 			_currentPageObject.transform.parent = transform;
 			_currentPageObject.transform.localPosition = new Vector3(0, 0, 0);
 			_currentPageObject.OnEnterTransitionComplete();

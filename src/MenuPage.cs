@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Alpha;
 
 public abstract class MenuPage : KGUI
 {

@@ -26,7 +26,7 @@ public class OptionDialog: BaseAnimationDialog {
 		get { return _back.bounds.size; }
 	}
 
-	public static OptionDialog CreateDialog(string title, DialogHandler onClose) {
+	public static OptionDialog CreateDialog(string title, DialogHandler onClose = null) {
 		OptionDialog dialog = (new GameObject(title)).AddComponent<OptionDialog>();
 		dialog.Load(title);
 		if (onClose != null) {
@@ -71,7 +71,7 @@ public class OptionDialog: BaseAnimationDialog {
 		_soundButton.NormalSpritePath = "button_on";
 		_soundButton.Load("sound");
 		_soundButton.Position = new Vector3(left_x - _soundButton.Size.x, Title.Position.y - 150, -0.1f);
-		_soundButton.OnPressed += (object sender, System.EventArgs e) => { SoundManager.Instance.MuteSfx = !SoundManager.Instance.MuteSfx; };
+		_soundButton.OnPressed += (object sender, System.EventArgs e) => { SoundManager.Instance.MuteSfx = !SoundManager.Instance.MuteSfx; GameData.Instance.SfxEnabled = !SoundManager.Instance.MuteSfx; };
 		if (SoundManager.Instance.MuteSfx) {
 			_soundButton.State = SettingButton.SettingsButtonStates.Checked;
 		}
@@ -84,7 +84,7 @@ public class OptionDialog: BaseAnimationDialog {
 		_musicButton.NormalSpritePath = "button_on";
 		_musicButton.Load("music");
 		_musicButton.Position = new Vector3(left_x + _musicButton.Size.x, _soundButton.Position.y, -0.1f);
-		_musicButton.OnPressed += (object sender, System.EventArgs e) => { SoundManager.Instance.MuteMusic = !SoundManager.Instance.MuteMusic; };
+		_musicButton.OnPressed += (object sender, System.EventArgs e) => { SoundManager.Instance.MuteMusic = !SoundManager.Instance.MuteMusic; GameData.Instance.MusicEnabled = !SoundManager.Instance.MuteMusic; };
 		if (SoundManager.Instance.MuteMusic) {
 			_musicButton.State = SettingButton.SettingsButtonStates.Checked;
 		}

@@ -174,7 +174,7 @@ public class Player : MovingObject {
 
 
 	public void Die() {
-		GamePlay.Instance.Control.enabled = false;
+		GamePlay.Instance.Control.isEnabled = false;
 		ResetDirectionQueue();
 		isMakeStep = true;
         

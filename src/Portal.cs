@@ -107,7 +107,7 @@ public class Portal : StaticObject
                 Activate();
 			};
             PurchaseDialog dialogPurchase = PurchaseDialog.CreateDialog(Title, Description, Icon, callback, true, VideoOfferButton.Create(Vector2.zero, InAppOfferFlags.Autoload).Button, null, new Color(0.945f, 0.337f, 0.178f));
-            dialogPurchase.ButtonTwo.Load(button: DialogButton.Type.Coins, icon: Price);
+            dialogPurchase.ButtonTwo.Load(string.Empty, DialogButton.Type.Coins, "button_blue", Price);
             SceneController.Instance.DialogsPool.ShowDialog(dialogPurchase);          
 		}
     }

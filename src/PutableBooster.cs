@@ -1,7 +1,7 @@
 using Alpha;
 using UnityEngine;
 
-public class PutableBooster : StaticObject
+public abstract class PutableBooster : StaticObject
 {
     protected bool isActivated;
 

@@ -82,7 +82,7 @@ class ResultPage : MenuPage
             {
                 var action = new DialogHandler((DialogResult result) =>
                 {
-                    if (result == DialogResult.Buy)
+                    if (result == DialogResult.Positive)
                     {
                         GameData.Instance.BoosterBandleBoughted = true;
                         Help.DisableAds();
@@ -97,7 +97,7 @@ class ResultPage : MenuPage
                 var saled = Help.IsPiggyOnSale();
                 var action = new DialogHandler((DialogResult result) =>
                 {
-                    if (result == DialogResult.Buy)
+                    if (result == DialogResult.Positive)
                     {
                         Help.GivePiggy();
                     }
@@ -111,7 +111,7 @@ class ResultPage : MenuPage
             {
                 var action = new DialogHandler((DialogResult result) =>
                 {
-                    if (result == DialogResult.Buy)
+                    if (result == DialogResult.Positive)
                     {
                         GameData.Instance.IsRated = true;
                         Application.OpenURL(uxAssembly.Instance.GetRateAndReviewUrl());

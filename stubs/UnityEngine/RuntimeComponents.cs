@@ -1,0 +1,193 @@
+// Part of the stand-in for the Unity engine (not the engine itself): the built-in components —
+// Camera, 2D colliders, renderers (which keep what they would draw and describe it for
+// Host.DescribeScreen), TextMesh and AudioSource.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine {
+
+    // Orthographic, one world unit a pixel, no rotation. A plain camera has the screen centre at
+    // its position; with originBottomLeft (set by tk2dCamera) the screen's bottom-left.
+    public class Camera : Behaviour {
+        public int cullingMask = -1;
+        public float depth;
+        internal bool originBottomLeft;
+
+        Vector3 Origin() {
+            var p = transform.position;
+            return originBottomLeft ? p : new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) {
+            var o = Origin();
+            return new Vector3(o.x + position.x, o.y + position.y, o.z + position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position) {
+            var o = Origin();
+            return new Vector3(position.x - o.x, position.y - o.y, position.z - o.z);
+        }
+
+        // The first enabled camera on an active object tagged MainCamera.
+        public static Camera main {
+            get {
+                foreach(Camera c in RuntimeCore.FindLive(typeof(Camera)))
+                    if(c.enabled && c.gameObject.tag == "MainCamera")
+                        return c;
+                return null;
+            }
+        }
+
+        // Enabled cameras on active objects, by depth.
+        public static Camera[] allCameras {
+            get {
+                var r = new List<Camera>();
+                foreach(Camera c in RuntimeCore.FindLive(typeof(Camera)))
+                    if(c.enabled)
+                        r.Add(c);
+                var sorted = new List<Camera>();
+                foreach(var c in r) {
+                    int i = sorted.Count;
+                    while(i > 0 && sorted[i - 1].depth > c.depth)
+                        i--;
+                    sorted.Insert(i, c);
+                }
+                return sorted.ToArray();
+            }
+        }
+    }
+
+    public class Collider2D : Behaviour {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        // Only enabled colliders on active objects take part, as in Unity's physics.
+        public virtual bool OverlapPoint(Vector2 point) { return false; }
+    }
+
+    // A box centred at transform.position + offset (scaled by the lossy scale); rotation ignored.
+    public class BoxCollider2D : Collider2D {
+        public Vector2 size = new Vector2(1f, 1f);
+
+        public override bool OverlapPoint(Vector2 point) {
+            if(!enabled || !gameObject.activeInHierarchy)
+                return false;
+            var s = transform.lossyScale;
+            var p = transform.position;
+            float cx = p.x + offset.x * s.x, cy = p.y + offset.y * s.y;
+            float hw = Math.Abs(size.x * s.x) / 2f, hh = Math.Abs(size.y * s.y) / 2f;
+            return point.x >= cx - hw && point.x <= cx + hw && point.y >= cy - hh && point.y <= cy + hh;
+        }
+    }
+
+    public class Renderer : Component {
+        Material _material;
+        [NonSerialized] bool _ownMaterial;
+        bool _enabled = true;
+        int _sortingOrder;
+
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
+        public int sortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
+
+        public Material sharedMaterial {
+            get { return _material; }
+            set { _material = value; _ownMaterial = false; }
+        }
+
+        // As Unity: the first read makes this renderer its own copy of the shared material.
+        public Material material {
+            get {
+                if(!_ownMaterial) {
+                    _material = _material == null ? new Material((Shader)null) : new Material(_material);
+                    _ownMaterial = true;
+                }
+                return _material;
+            }
+            set { _material = value; _ownMaterial = true; }
+        }
+
+        internal static string Rgba(Color c) {
+            return string.Format(CultureInfo.InvariantCulture, "({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
+        }
+    }
+
+    public class MeshFilter : Component {
+        Mesh _mesh;
+
+        public Mesh mesh {
+            get { return _mesh ?? (_mesh = new Mesh()); }
+            set { _mesh = value; }
+        }
+
+        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
+    }
+
+    // Draws its MeshFilter's mesh: described as `mesh` and the vertex colour tinted by the material.
+    public class MeshRenderer : Renderer, IScreenDrawable {
+        public string Describe() {
+            var f = GetComponent<MeshFilter>();
+            var mesh = f == null ? null : f.sharedMesh;
+            var c = Color.white;
+            if(mesh != null && mesh.rtColors != null && mesh.rtColors.Length > 0)
+                c = mesh.rtColors[0];
+            var m = sharedMaterial;
+            if(m != null)
+                c = new Color(c.r * m.color.r, c.g * m.color.g, c.b * m.color.b, c.a * m.color.a);
+            return "mesh " + Rgba(c);
+        }
+    }
+
+    public class SpriteRenderer : Renderer, IScreenDrawable {
+        Sprite _sprite;
+        Color _color = Color.white;
+
+        public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
+        public Color color { get { return _color; } set { _color = value; } }
+
+        public string Describe() { return "sprite " + (_sprite == null ? "none" : _sprite.name) + " " + Rgba(_color); }
+    }
+
+    // The engine's text renderer.
+    public class TextMesh : Component, IScreenDrawable {
+        string _text = "";
+        Color _color = Color.white;
+        int _fontSize;
+        Font _font;
+
+        public string text { get { return _text; } set { _text = value; } }
+        public Color color { get { return _color; } set { _color = value; } }
+        public int fontSize { get { return _fontSize; } set { _fontSize = value; } }
+        public Font font { get { return _font; } set { _font = value; } }
+
+        public string Describe() { return "text \"" + _text + "\" " + Renderer.Rgba(_color); }
+    }
+
+    // Plays are recorded in Host.Sounds (the clip's Resources path, else its name); isPlaying lasts clip.length game seconds, or until Stop when looping.
+    public class AudioSource : Behaviour {
+        public AudioClip clip;
+        public bool loop;
+        public bool mute;
+        [NonSerialized] bool _playing;
+        [NonSerialized] double _startedAt;
+
+        public bool isPlaying {
+            get {
+                if(!_playing || clip == null)
+                    return false;
+                return loop || RuntimeCore.Time < _startedAt + clip.length;
+            }
+        }
+
+        public void Play() {
+            if(clip == null)
+                return;
+            if(!mute)
+                Host.Sounds.Add(clip.rtPath ?? clip.name);
+            _playing = true;
+            _startedAt = RuntimeCore.Time;
+        }
+
+        public void Stop() { _playing = false; }
+    }
+}
