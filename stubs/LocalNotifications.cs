@@ -30,8 +30,9 @@ namespace ralnoBex {
         public int ApplicationIconBadgeNumber {
             get { return _badge; }
             set {
+                if (_badge != value)
+                    Debug.Log("LocalNotifications: badge " + value);
                 _badge = value;
-                Debug.Log("LocalNotifications: badge " + value);
             }
         }
 

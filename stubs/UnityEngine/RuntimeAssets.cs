@@ -97,6 +97,8 @@ namespace UnityEngine {
         Shader _shader;
         Color _color = Color.white;
 
+        internal Material() : this((Shader)null) { }
+
         public Material(Shader shader) {
             _shader = shader;
             rtName = shader == null ? "Default-Material" : shader.name;

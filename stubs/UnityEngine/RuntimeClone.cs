@@ -81,7 +81,7 @@ namespace UnityEngine {
             for(var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
                     && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 foreach(var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if(!f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if(!f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         list.Add(f);
             return FieldCache[type] = list.ToArray();
         }

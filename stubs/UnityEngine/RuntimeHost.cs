@@ -345,8 +345,16 @@ namespace UnityEngine {
 
         // --- destruction ---
 
+        static bool IsAsset(Object obj) {
+            var go = obj as GameObject ?? (obj is Component ? ((Component)obj).rtGo : null);
+            if(go == null || !go.rtAsset)
+                return false;
+            Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+            return true;
+        }
+
         public static void ScheduleDestroy(Object obj) {
-            if(!Object.rtAlive(obj))
+            if(!Object.rtAlive(obj) || IsAsset(obj))
                 return;
             if(obj is Transform) {
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
@@ -357,7 +365,7 @@ namespace UnityEngine {
         }
 
         public static void DestroyNow(Object obj) {
-            if(!Object.rtAlive(obj))
+            if(!Object.rtAlive(obj) || IsAsset(obj))
                 return;
             var go = obj as GameObject;
             var comp = obj as Component;

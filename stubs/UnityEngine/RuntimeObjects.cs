@@ -158,6 +158,8 @@ namespace UnityEngine {
             if(componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract
                || componentType == typeof(Transform))
                 throw new ArgumentException("AddComponent: cannot add " + componentType);
+            if(rtDestroyed)
+                throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             var c = RuntimeCore.AddComponentRaw(this, componentType);
             RuntimeCore.AwakeTree(this);
             return c;

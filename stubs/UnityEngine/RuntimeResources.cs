@@ -142,6 +142,7 @@ namespace UnityEngine {
     // Reads the prefab text format into asset objects (no lifecycle: Awake runs on Instantiate's clones).
     internal static class RuntimePrefab {
         static Dictionary<string, Type> _fullNames, _simpleNames;
+        static readonly HashSet<Assembly> Indexed = new HashSet<Assembly>();
 
         sealed class Ctx {
             public int Indent;
@@ -318,19 +319,19 @@ namespace UnityEngine {
             throw new FormatException("cannot read a " + t.Name + " from text");
         }
 
-        // Full name (exact) first, then a simple name that only one Component type in the game assembly has.
+        // Full name (exact) first, then a simple name only one Component type has: the game
+        // assembly first, then (for test code) the other loaded assemblies.
         static Type ComponentType(string name) {
             if(_fullNames == null) {
                 _fullNames = new Dictionary<string, Type>();
                 _simpleNames = new Dictionary<string, Type>();
-                foreach(var t in typeof(Object).Assembly.GetTypes()) {
-                    if(!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
-                        continue;
-                    _fullNames[t.FullName.Replace('+', '.')] = t;
-                    _simpleNames[t.Name] = _simpleNames.ContainsKey(t.Name) ? null : t;
-                }
+                Index(typeof(Object).Assembly);
             }
             Type r;
+            if(!_fullNames.ContainsKey(name) && !_simpleNames.ContainsKey(name))
+                foreach(var a in AppDomain.CurrentDomain.GetAssemblies())
+                    if(a != typeof(Object).Assembly && !a.IsDynamic && Indexed.Add(a))
+                        Index(a);
             if(_fullNames.TryGetValue(name, out r))
                 return r;
             if(!_simpleNames.TryGetValue(name, out r))
@@ -338,6 +339,27 @@ namespace UnityEngine {
             if(r == null)
                 throw new FormatException("component type `" + name + "` is ambiguous: use its full name");
             return r;
+        }
+
+        static void Index(Assembly a) {
+            Type[] types;
+            try {
+                types = a.GetTypes();
+            }
+            catch(ReflectionTypeLoadException e) {
+                types = e.Types;
+            }
+            foreach(var t in types) {
+                if(t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                var full = t.FullName.Replace('+', '.');
+                if(!_fullNames.ContainsKey(full))
+                    _fullNames[full] = t;
+                if(!_simpleNames.ContainsKey(t.Name))
+                    _simpleNames[t.Name] = t;
+                else if(_simpleNames[t.Name] != null && _simpleNames[t.Name].Assembly == a)
+                    _simpleNames[t.Name] = null;
+            }
         }
     }
 }

@@ -102,48 +102,55 @@ namespace ralnoBex.AppConfigurator
             }
         }
 
-        IEnumerator Download()
+        WWW StartDownload()
         {
-            WWW www = null;
             try
             {
-                www = new WWW( this.Url );
+                return new WWW( this.Url );
             }
             catch ( Exception e )
             {
                 Debug.LogWarning( "AppConfigurator: cannot download the config: " + e.Message );
+                return null;
             }
-            if ( www != null )
-            {
-                yield return www;
-            }
-            _downloading = false;
+        }
+
+        IEnumerator Download()
+        {
+            var www = this.StartDownload();
             if ( www == null )
             {
+                _downloading = false;
                 yield break;
             }
 
-            if ( !string.IsNullOrEmpty( www.error ) )
+            using ( www )
             {
-                Debug.LogWarning( "AppConfigurator: config download failed (" + www.error + "), keeping the loaded config" );
-                yield break;
-            }
+                yield return www;
+                _downloading = false;
 
-            AppConfig config;
-            try
-            {
-                config = new AppConfig( www.text );
-            }
-            catch ( Exception e )
-            {
-                Debug.LogWarning( "AppConfigurator: the downloaded config is not JSON (" + e.Message + "), keeping the loaded config" );
-                yield break;
-            }
+                if ( !string.IsNullOrEmpty( www.error ) )
+                {
+                    Debug.LogWarning( "AppConfigurator: config download failed (" + www.error + "), keeping the loaded config" );
+                    yield break;
+                }
 
-            _config = config;
-            this.SaveConfig( config );
-            this.Apply( config );
-            Debug.Log( "AppConfigurator: config downloaded" );
+                AppConfig config;
+                try
+                {
+                    config = new AppConfig( www.text );
+                }
+                catch ( Exception e )
+                {
+                    Debug.LogWarning( "AppConfigurator: the downloaded config is not JSON (" + e.Message + "), keeping the loaded config" );
+                    yield break;
+                }
+
+                _config = config;
+                this.SaveConfig( config );
+                this.Apply( config );
+                Debug.Log( "AppConfigurator: config downloaded" );
+            }
         }
     }
 }
