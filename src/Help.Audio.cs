@@ -70,7 +70,7 @@ public static class Audio
 
     public const string ResultCounterSfx = "Audio/Sfx/UI/ui_counter_loop";
     public const string MedalGotSfx = "Audio/Sfx/UI/ui_medal";
-    public const string BestDieSfx = "Audio/Sfx/UI/ui_best.wav";
+    public const string BestDieSfx = "Audio/Sfx/UI/ui_best";
 
     public const string PurchaseSfx = "Audio/Sfx/UI/ui_purchase";
 }

@@ -301,7 +301,7 @@ class ResultPage : MenuPage
         if(_maxLevel > GameData.Instance.BestLevel)
         {
             var locked = Help.Skins.Find(_x => _x.Locked == true);
-            if(locked.RequiredLevel <= _maxLevel && locked.RequiredLevel >= GameData.Instance.BestLevel + 1)
+            if(locked != null && locked.RequiredLevel <= _maxLevel + 1 && locked.RequiredLevel >= GameData.Instance.BestLevel + 1)
             {
                 GameData.Instance.IsUnlockedSkin = true;
             }
@@ -341,7 +341,7 @@ class ResultPage : MenuPage
             bestLabel.Position = bestDie.Position + new Vector3(0.0f, 0.0f, -1.0f);
             bestLabel.Rotation = bestDie.Rotation;
 
-            SoundManager.Instance.PlaySfx("Audio/Sfx/UI/ui_best.wav");
+            SoundManager.Instance.PlaySfx("Audio/Sfx/UI/ui_best");
             bestDie.RunAction(new ActionSequence(
                 new ActionScaleTo(0.75f, 0.3f),
                 new ActionScaleTo(1.3f, 0.3f),

@@ -184,7 +184,7 @@ public class SkinSelectPage : MenuPage
 	//------------------------------------
 	void Awake ()
 	{
-		CreateHeader("Your сharacter");
+		CreateHeader("Your character");
 
 		_backButton = CreateBackButton();
 		_backButton.OnPressed += (sender, e) => { _menuController.SwithToPage(MenuPageType.Main);  };

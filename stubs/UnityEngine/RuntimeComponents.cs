@@ -79,6 +79,16 @@ namespace UnityEngine {
             float hw = Math.Abs(size.x * s.x) / 2f, hh = Math.Abs(size.y * s.y) / 2f;
             return point.x >= cx - hw && point.x <= cx + hw && point.y >= cy - hh && point.y <= cy + hh;
         }
+
+        // As Unity on AddComponent: the box fits the bounds of the object's mesh renderer, if any.
+        internal void FitRenderer() {
+            var f = GetComponent<MeshFilter>();
+            if(f == null || f.sharedMesh == null || GetComponent<Renderer>() == null)
+                return;
+            var b = f.sharedMesh.bounds;
+            size = new Vector2(b.size.x, b.size.y);
+            offset = new Vector2(b.center.x, b.center.y);
+        }
     }
 
     public class Renderer : Component {
@@ -114,13 +124,21 @@ namespace UnityEngine {
 
     public class MeshFilter : Component {
         Mesh _mesh;
+        [NonSerialized] bool _ownMesh;
 
+        // As Unity: the first read makes this filter its own copy of a shared mesh (or a new one).
         public Mesh mesh {
-            get { return _mesh ?? (_mesh = new Mesh()); }
-            set { _mesh = value; }
+            get {
+                if(!_ownMesh || _mesh == null) {
+                    _mesh = _mesh == null ? new Mesh() : (Mesh)Object.Instantiate(_mesh);
+                    _ownMesh = true;
+                }
+                return _mesh;
+            }
+            set { _mesh = value; _ownMesh = true; }
         }
 
-        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
+        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; _ownMesh = false; } }
     }
 
     // Draws its MeshFilter's mesh: described as `mesh` and the vertex colour tinted by the material.

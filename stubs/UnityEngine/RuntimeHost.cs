@@ -63,24 +63,23 @@ namespace UnityEngine {
         // One line per active drawable: object path, world position, Describe().
         public static string DescribeScreen() {
             var sb = new StringBuilder();
-            foreach(var root in RuntimeCore.Roots())
-                foreach(var go in RuntimeCore.Subtree(root, false))
-                    foreach(var c in go.rtComponents) {
-                        var d = c as IScreenDrawable;
-                        if(d == null || c.rtDestroyed)
-                            continue;
-                        if(c is Behaviour && !((Behaviour)c).enabled)
-                            continue;
-                        if(c is Renderer && !((Renderer)c).enabled)
-                            continue;
-                        var text = d.Describe();
-                        if(text == null)
-                            continue;
-                        var p = go.rtTransform.position;
-                        sb.Append(RuntimeCore.PathOf(go)).Append(" (").Append(RuntimeCore.Num(p.x)).Append(',')
-                          .Append(RuntimeCore.Num(p.y)).Append(',').Append(RuntimeCore.Num(p.z)).Append(") ")
-                          .Append(text).Append('\n');
-                    }
+            foreach(var go in RuntimeCore.ActiveObjects())
+                foreach(var c in go.rtComponents) {
+                    var d = c as IScreenDrawable;
+                    if(d == null || c.rtDestroyed)
+                        continue;
+                    if(c is Behaviour && !((Behaviour)c).enabled)
+                        continue;
+                    if(c is Renderer && !((Renderer)c).enabled)
+                        continue;
+                    var text = d.Describe();
+                    if(text == null)
+                        continue;
+                    var p = go.rtTransform.position;
+                    sb.Append(RuntimeCore.PathOf(go)).Append(" (").Append(RuntimeCore.Num(p.x)).Append(',')
+                      .Append(RuntimeCore.Num(p.y)).Append(',').Append(RuntimeCore.Num(p.z)).Append(") ")
+                      .Append(text).Append('\n');
+                }
             return sb.ToString();
         }
     }
@@ -232,10 +231,17 @@ namespace UnityEngine {
                 AddSubtree(c.rtGo, includeInactive, r);
         }
 
-        // Active live objects, or components on them, of the given type (creation order).
+        // Active live objects in hierarchy order (roots in creation order, each tree depth-first).
+        public static IEnumerable<GameObject> ActiveObjects() {
+            foreach(var root in Roots())
+                foreach(var go in Subtree(root, false))
+                    yield return go;
+        }
+
+        // Active live objects, or components on them, of the given type (hierarchy order).
         public static IEnumerable<Object> FindLive(Type type) {
             bool wantsGo = type.IsAssignableFrom(typeof(GameObject));
-            foreach(var go in LiveObjects()) {
+            foreach(var go in ActiveObjects()) {
                 if(go.rtDestroyed || !go.activeInHierarchy)
                     continue;
                 if(wantsGo)

@@ -161,6 +161,8 @@ namespace UnityEngine {
             if(rtDestroyed)
                 throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             var c = RuntimeCore.AddComponentRaw(this, componentType);
+            if(c is BoxCollider2D)
+                ((BoxCollider2D)c).FitRenderer();
             RuntimeCore.AwakeTree(this);
             return c;
         }
@@ -203,11 +205,9 @@ namespace UnityEngine {
             return r.ToArray();
         }
 
-        // First active object with that name (or ending with that '/'-separated path).
+        // First active object (hierarchy order) with that name, or whose path ends with that '/'-path.
         public static GameObject Find(string name) {
-            foreach(var go in RuntimeCore.LiveObjects()) {
-                if(!go.activeInHierarchy)
-                    continue;
+            foreach(var go in RuntimeCore.ActiveObjects()) {
                 if(go.rtName == name)
                     return go;
                 if(name.IndexOf('/') >= 0) {
