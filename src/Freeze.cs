@@ -50,6 +50,7 @@ public class Freeze : ActionWrapper
     {
         _freeze_screen.RunAction(new ActionOpacityTo(1, .55f));
         _counter = (int)Help.FREEZE_TIME;
+        _frameTime = 0;
         _counterLabel.Text = _counter.ToString();
         _counterLabel.Color = new Color(1, 1, 1, .8f);
         float _animateTime = 1f;

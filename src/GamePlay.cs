@@ -506,8 +506,8 @@ public class GamePlay : ActionWrapper
     }
 
     /// <summary>
-    /// The new layer starts 1000 units above the current one. PRINCESS_LEVEL gets its own layer
-    /// type, and on that level input stays disabled after the swap.
+    /// The new layer starts 1000 units above the current one. PRINCESS_LEVEL (not the store that
+    /// follows it) gets its own layer type, and on that level input stays disabled after the swap.
     /// </summary>
     private void SwitchLevel(DataTreeNode levelData)
     {
@@ -516,9 +516,11 @@ public class GamePlay : ActionWrapper
         int delta = 1000;
         Vector3 _pos = Level.transform.position;
 
-        // The name and the princess check use CurrentLevel as it stands at the moment of the call.
+        // The name and the princess check use CurrentLevel as it stands at the moment of the call;
+        // the store after the princess level keeps that number, so isStore tells it apart.
+        bool princess = GameData.Instance.CurrentLevel == Help.PRINCESS_LEVEL && !isStore;
         GameObject _nextLevelObject = new GameObject("Layer" + GameData.Instance.CurrentLevel);
-        if (GameData.Instance.CurrentLevel == Help.PRINCESS_LEVEL)
+        if (princess)
             _nextLevel = _nextLevelObject.AddComponent<PrincessLevel>();
         else _nextLevel = _nextLevelObject.AddComponent<Level>();
 
@@ -554,7 +556,7 @@ public class GamePlay : ActionWrapper
                     // The player is placed at the new layer's start cell.
                     PutPlayerAt(row, col);
 
-                    if (GameData.Instance.CurrentLevel != Help.PRINCESS_LEVEL)
+                    if (!princess)
                     {
                         Control.isEnabled = true;
                     }

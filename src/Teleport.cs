@@ -110,6 +110,11 @@ public class Teleport : StaticObject
         obj.Position = Position + new Vector3(0f, 30f, -0.1f);
         obj.Row = Row;
         obj.Column = Column;
+        if (obj is Player)
+        {
+            GameData.Instance.PlayerRow = Row;
+            GameData.Instance.PlayerCol = Column;
+        }
         Light.Color = Palette.Transparent;
         Light.RunAction(new ActionOpacityTo(1, 0.5f));
         obj.RunAction(new ActionOpacityTo(1, 0.5f));
