@@ -20,66 +20,36 @@ namespace ralnoBex.Ads {
     }
 
     public class AdEventArgs : EventArgs {
-        public AdEventArgs(AdTypes type, bool isSucceeded) {
-            Type = type;
+        public AdEventArgs(bool isSucceeded) {
             IsSucceeded = isSucceeded;
         }
 
-        public AdTypes Type { get; private set; }
         public bool IsSucceeded { get; private set; }
     }
 
     /// <summary>Called when a shown ad closes.</summary>
     public delegate void AdEventHandler(object sender, AdEventArgs args);
 
-    /// <summary>Common base of the network wrappers.</summary>
+    /// <summary>Common base of the network wrappers: every network serves every ad type once started.</summary>
     public abstract class uxAdNetwork {
-        protected uxAdNetwork(string name) {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
-        public bool IsStarted { get; private set; }
+        internal bool IsStarted;
 
         public void StartSdk() {
             IsStarted = true;
         }
-
-        /// <summary>Every network serves every ad type once started.</summary>
-        public bool Serves(AdTypes type) {
-            return IsStarted;
-        }
     }
 
-    public class uxChartboost : uxAdNetwork {
-        static uxChartboost _instance;
-        public static uxChartboost Instance { get { return _instance ?? (_instance = new uxChartboost()); } }
-        uxChartboost() : base("Chartboost") { }
+    /// <summary>A network wrapper's singleton.</summary>
+    public abstract class uxAdNetwork<T> : uxAdNetwork where T : uxAdNetwork<T>, new() {
+        static T _instance;
+        public static T Instance { get { return _instance ?? (_instance = new T()); } }
     }
 
-    public class uxVungle : uxAdNetwork {
-        static uxVungle _instance;
-        public static uxVungle Instance { get { return _instance ?? (_instance = new uxVungle()); } }
-        uxVungle() : base("Vungle") { }
-    }
-
-    public class uxUnityAds : uxAdNetwork {
-        static uxUnityAds _instance;
-        public static uxUnityAds Instance { get { return _instance ?? (_instance = new uxUnityAds()); } }
-        uxUnityAds() : base("UnityAds") { }
-    }
-
-    public class uxAppLovin : uxAdNetwork {
-        static uxAppLovin _instance;
-        public static uxAppLovin Instance { get { return _instance ?? (_instance = new uxAppLovin()); } }
-        uxAppLovin() : base("AppLovin") { }
-    }
-
-    public class uxAdColony : uxAdNetwork {
-        static uxAdColony _instance;
-        public static uxAdColony Instance { get { return _instance ?? (_instance = new uxAdColony()); } }
-        uxAdColony() : base("AdColony") { }
-    }
+    public class uxChartboost : uxAdNetwork<uxChartboost> { }
+    public class uxVungle : uxAdNetwork<uxVungle> { }
+    public class uxUnityAds : uxAdNetwork<uxUnityAds> { }
+    public class uxAppLovin : uxAdNetwork<uxAppLovin> { }
+    public class uxAdColony : uxAdNetwork<uxAdColony> { }
 
     /// <summary>
     /// Picks a network for each ad type from that type's cycle of networks. Clearing a cycle
@@ -108,8 +78,6 @@ namespace ralnoBex.Ads {
         }
 
         public void AddNetwork(uxAdNetwork network) {
-            if (network == null)
-                return;
             foreach (AdTypes type in Enum.GetValues(typeof(AdTypes))) {
                 var cycle = Cycle(type);
                 if (!cycle.Contains(network))
@@ -122,11 +90,9 @@ namespace ralnoBex.Ads {
         }
 
         public AdStates GetAdState(AdTypes type) {
-            foreach (var entry in Cycle(type)) {
-                var network = entry as uxAdNetwork;
-                if (network != null && network.Serves(type))
+            foreach (uxAdNetwork network in Cycle(type))
+                if (network.IsStarted)
                     return AdStates.Active;
-            }
             return AdStates.Inactive;
         }
 
@@ -135,7 +101,7 @@ namespace ralnoBex.Ads {
             bool shown = GetAdState(type) == AdStates.Active;
             Debug.Log(shown ? "Ads: showed " + type : "Ads: no " + type + " ad to show");
             if (callback != null)
-                callback(this, new AdEventArgs(type, shown));
+                callback(this, new AdEventArgs(shown));
         }
     }
 

@@ -11,7 +11,6 @@ namespace ralnoBex {
         public class Notification {
             public string Id;
             public string Message;
-            public int BadgeNumber;
             public DateTime Time;
         }
 
@@ -44,7 +43,7 @@ namespace ralnoBex {
         /// <summary>Replaces any notification already scheduled under the id.</summary>
         public void ScheduleNotification(string id, string message, int badgeNumber, DateTime time) {
             _scheduled.RemoveAll(n => n.Id == id);
-            _scheduled.Add(new Notification { Id = id, Message = message, BadgeNumber = badgeNumber, Time = time });
+            _scheduled.Add(new Notification { Id = id, Message = message, Time = time });
             Debug.Log("LocalNotifications: scheduled '" + id + "' at " + time.ToString("yyyy-MM-dd HH:mm") + ": " + message);
         }
 

@@ -19,8 +19,7 @@ namespace NiceJson {
 
         // Throws when the text is not JSON.
         public static JsonNode ParseJsonString(string jsonString) {
-            var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-            using (var doc = JsonDocument.Parse(jsonString, options))
+            using (var doc = JsonDocument.Parse(jsonString))
                 return From(doc.RootElement.Clone());
         }
 

@@ -21,13 +21,11 @@ namespace SmartLocalization {
             if (_texts == null)
                 _texts = Load();
             string text;
-            return key != null && _texts != null && _texts.TryGetValue(key, out text) ? text : null;
+            return key != null && _texts.TryGetValue(key, out text) ? text : null;
         }
 
         static Dictionary<string, string> Load() {
             var asset = Resources.Load<TextAsset>("Localization/en");
-            if (asset == null)
-                return null;
             var texts = new Dictionary<string, string>();
             foreach (var line in asset.text.Split('\n')) {
                 int eq = line.IndexOf('=');

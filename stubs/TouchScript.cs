@@ -42,30 +42,19 @@ namespace TouchScript {
         readonly List<TouchLayer> _layers = new List<TouchLayer>();
         TouchPoint _touch;
 
-        public static ITouchManager Instance {
-            get {
-                if (_instance == null)
-                    _instance = FindObjectOfType<TouchManager>();
-                if (_instance == null)
-                    _instance = new GameObject("TouchManager").AddComponent<TouchManager>();
-                return _instance;
-            }
-        }
+        // Set by Awake: the SceneController prefab wakes it before its layers.
+        public static ITouchManager Instance { get { return _instance; } }
 
         public IList<TouchLayer> Layers { get { return _layers; } }
 
         // Puts the layer at index, moving it there when it is already listed.
         public bool AddLayer(TouchLayer layer, int index) {
-            if (layer == null)
-                return false;
             _layers.Remove(layer);
             _layers.Insert(Math.Max(0, Math.Min(index, _layers.Count)), layer);
             return true;
         }
 
         public void ChangeLayerIndex(int at, int to) {
-            if (at < 0 || at >= _layers.Count || to < 0 || to >= _layers.Count)
-                return;
             var layer = _layers[at];
             _layers.RemoveAt(at);
             _layers.Insert(to, layer);
@@ -82,16 +71,10 @@ namespace TouchScript {
                     source = s;
                     break;
                 }
-            if (source == null) {
-                // Switching input off drops the touch in progress.
-                if (_touch != null)
-                    Cancel();
+            if (source == null)
                 return;
-            }
             Vector2 pos = Input.mousePosition;
             if (Input.GetMouseButtonDown(0)) {
-                if (_touch != null)
-                    Cancel();
                 Begin(pos);
             } else if (_touch != null && Input.GetMouseButton(0)) {
                 Move(pos);
@@ -149,14 +132,6 @@ namespace TouchScript {
                 if (g != null && g.Active)
                     g.TouchEnded(touch);
         }
-
-        void Cancel() {
-            var touch = _touch;
-            _touch = null;
-            foreach (var g in touch.Gestures.ToArray())
-                if (g != null && g.Active)
-                    g.SetState(Gesture.GestureState.Cancelled);
-        }
     }
 }
 
@@ -173,13 +148,11 @@ namespace TouchScript.Layers {
     public class CameraLayer2D : TouchLayer {
         void Awake() {
             var manager = TouchManager.Instance;
-            if (!manager.Layers.Contains(this))
-                manager.AddLayer(this, manager.Layers.Count);
+            manager.AddLayer(this, manager.Layers.Count);
         }
 
         void OnDestroy() {
-            if (TouchManager._instance != null)
-                TouchManager._instance.Layers.Remove(this);
+            TouchManager._instance.Layers.Remove(this);
         }
 
         internal override Vector3 ToWorld(Vector2 screenPos) {
@@ -190,18 +163,13 @@ namespace TouchScript.Layers {
         internal override bool Hit(Vector2 screenPos, out Transform target) {
             target = null;
             var cam = GetComponent<Camera>();
-            if (cam == null || !cam.enabled)
-                return false;
             Vector2 point = ToWorld(screenPos);
             Collider2D best = null;
-            List<Transform> order = null;
             foreach (var c in FindObjectsOfType<Collider2D>()) {
                 if (!c.isActiveAndEnabled || (cam.cullingMask & (1 << c.gameObject.layer)) == 0 || !c.OverlapPoint(point))
                     continue;
                 float z = c.transform.position.z, bestZ = best == null ? 0f : best.transform.position.z;
-                if (best != null && z == bestZ && order == null)
-                    order = new List<Transform>(FindObjectsOfType<Transform>());
-                if (best == null || z < bestZ || (z == bestZ && Precedes(best.transform, c.transform, order)))
+                if (best == null || z < bestZ || (z == bestZ && Precedes(best.transform, c.transform)))
                     best = c;
             }
             if (best == null)
@@ -210,11 +178,9 @@ namespace TouchScript.Layers {
             return true;
         }
 
-        // Whether a comes before b in hierarchy order: roots in the scene's order, then parents
-        // before children and siblings by index.
-        static bool Precedes(Transform a, Transform b, List<Transform> order) {
-            if (a.root != b.root)
-                return order.IndexOf(a.root) < order.IndexOf(b.root);
+        // Whether a comes before b in hierarchy order (both under one root, as on this host's
+        // screens): parents before children and siblings by index.
+        static bool Precedes(Transform a, Transform b) {
             List<int> pa = Path(a), pb = Path(b);
             for (int i = 0; i < pa.Count && i < pb.Count; i++)
                 if (pa[i] != pb[i])
@@ -250,18 +216,16 @@ namespace TouchScript.InputSources {
 
 namespace TouchScript.Gestures {
     public class GestureStateChangeEventArgs : EventArgs {
-        public GestureStateChangeEventArgs(Gesture.GestureState state, Gesture.GestureState previousState) {
+        public GestureStateChangeEventArgs(Gesture.GestureState state) {
             State = state;
-            PreviousState = previousState;
         }
 
         public Gesture.GestureState State { get; private set; }
-        public Gesture.GestureState PreviousState { get; private set; }
     }
 
     // Recognizes something in the touches that begin on its object or its children.
     public abstract class Gesture : MonoBehaviour {
-        public enum GestureState { Possible, Began, Changed, Ended, Cancelled, Failed }
+        public enum GestureState { Possible, Began, Changed, Ended, Failed }
 
         // Most movement (pixels) a tap allows; a pan begins past it.
         internal const float MovementThreshold = 10f;
@@ -288,12 +252,11 @@ namespace TouchScript.Gestures {
         internal void SetState(GestureState state) {
             if (Exclusive && (state == GestureState.Began || state == GestureState.Ended) && _touch != null)
                 _touch.Recognized(this);
-            var previous = _state;
             _state = state;
             if (state == GestureState.Ended)
                 OnRecognized();
             if (StateChanged != null)
-                StateChanged(this, new GestureStateChangeEventArgs(state, previous));
+                StateChanged(this, new GestureStateChangeEventArgs(state));
         }
 
         internal virtual void OnRecognized() { }

@@ -26,9 +26,7 @@ public class tk2dCamera : MonoBehaviour {
     public Rect ScreenExtents { get { return new Rect(0f, 0f, nativeResolutionWidth, nativeResolutionHeight); } }
 
     void Awake() {
-        var cam = GetComponent<Camera>();
-        if (cam != null)
-            cam.originBottomLeft = true;
+        GetComponent<Camera>().originBottomLeft = true;
     }
 }
 
@@ -70,7 +68,7 @@ public class tk2dBaseSprite : MonoBehaviour, IScreenDrawable {
     public int SortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
 
     public tk2dSpriteDefinition CurrentSprite {
-        get { return collection == null || spriteName == null ? null : collection.Definition(spriteName); }
+        get { return collection.Definition(spriteName); }
     }
 
     public void SetSprite(string spriteName) {
@@ -84,8 +82,7 @@ public class tk2dBaseSprite : MonoBehaviour, IScreenDrawable {
 
     // Local bounds centred on the pivot.
     public virtual Bounds GetBounds() {
-        var def = CurrentSprite;
-        var size = def == null ? Vector2.zero : def.size;
+        var size = CurrentSprite.size;
         return new Bounds(Vector3.zero, new Vector3(size.x * _scale.x, size.y * _scale.y, 0f));
     }
 

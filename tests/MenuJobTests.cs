@@ -88,6 +88,7 @@ namespace Tests
             GameRun.Run("wait 2");
             Assert.NotNull(Object.FindObjectOfType<GamePlay>());
             Assert.Null(Object.FindObjectOfType<MainMenuPage>());
+            Assert.Contains("sprite control ", GameRun.Screen());
         }
 
         // ---- J4 timed gift

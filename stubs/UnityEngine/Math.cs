@@ -15,10 +15,6 @@ namespace UnityEngine {
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
         // As Unity: equal when closer than 1e-5.
         public static bool operator ==(Vector2 a, Vector2 b) {
@@ -53,7 +49,6 @@ namespace UnityEngine {
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
         // As Unity: equal when closer than 1e-5.
@@ -98,21 +93,11 @@ namespace UnityEngine {
         public Vector3 eulerAngles {
             get {
                 double n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-                if(n == 0)
-                    return Vector3.zero;
                 double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
                 double m12 = 2 * (qy * qz - qx * qw), m02 = 2 * (qx * qz + qy * qw), m22 = 1 - 2 * (qx * qx + qy * qy);
                 double cosX = Math.Sqrt(m02 * m02 + m22 * m22);
-                double ex = Math.Atan2(-m12, cosX), ey, ez;
-                if(cosX > 1e-6) {
-                    ey = Math.Atan2(m02, m22);
-                    ez = Math.Atan2(2 * (qx * qy + qz * qw), 1 - 2 * (qx * qx + qz * qz));
-                }
-                else {
-                    // Gimbal lock (x = +-90): the whole turn about the vertical goes into y.
-                    ey = Math.Atan2(-2 * (qx * qz - qy * qw), 1 - 2 * (qy * qy + qz * qz));
-                    ez = 0;
-                }
+                double ex = Math.Atan2(-m12, cosX), ey = Math.Atan2(m02, m22);
+                double ez = Math.Atan2(2 * (qx * qy + qz * qw), 1 - 2 * (qx * qx + qz * qz));
                 return new Vector3(Degrees360(ex), Degrees360(ey), Degrees360(ez));
             }
         }

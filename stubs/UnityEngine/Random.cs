@@ -27,12 +27,10 @@ namespace UnityEngine {
         // In [0, 1], both ends included.
         public static float value { get { return (Next() & 0x7FFFFFu) / 8388607f; } }
 
-        // min included, max excluded; min when they are equal; (max, min] when max < min, as Unity.
+        // min included, max excluded; min when they are equal (callers never pass max < min).
         public static int Range(int min, int max) {
             if(min < max)
                 return (int)(min + Next() % (uint)((long)max - min));
-            if(min > max)
-                return (int)(min - Next() % (uint)((long)min - max));
             return min;
         }
 

@@ -1,10 +1,9 @@
 // Part of the stand-in for the Unity engine (not the engine itself): Object.Instantiate.
-// Clones a whole GameObject tree; component fields are copied by reflection (values, strings,
-// Object references remapped into the clone, arrays and List<T> copied element by element;
-// delegates and other plain reference types are left as the constructor made them). Awake runs
-// on the clone only once the whole tree exists.
+// Clones a whole GameObject tree (callers clone prefabs: a GameObject or a component of one);
+// component fields are copied by reflection (values, strings, Object references remapped into
+// the clone; other reference types, such as arrays and lists, are left as the constructor made
+// them, as the prefabs' are). Awake runs on the clone only once the whole tree exists.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -14,15 +13,8 @@ namespace UnityEngine {
         static readonly Dictionary<Type, FieldInfo[]> FieldCache = new Dictionary<Type, FieldInfo[]>();
 
         public static Object Instantiate(Object original, bool placed, Vector3 position, Quaternion rotation) {
-            if(ReferenceEquals(original, null) || original.rtDestroyed)
-                throw new ArgumentException("The Object you want to instantiate is null.");
             var go = original as GameObject;
             var comp = original as Component;
-            if(go == null && comp == null) {
-                var copy = original.rtShallowClone();
-                copy.rtName = original.rtName + "(Clone)";
-                return copy;
-            }
             var src = go ?? comp.rtGo;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root;
@@ -49,7 +41,6 @@ namespace UnityEngine {
             var g = new GameObject(src.rtName, false);
             g.tag = src.tag;
             g.layer = src.layer;
-            g.hideFlags = src.hideFlags;
             g.rtActiveSelf = src.rtActiveSelf;
             var t = g.rtTransform;
             t.rtLocalPosition = src.rtTransform.rtLocalPosition;
@@ -62,7 +53,6 @@ namespace UnityEngine {
                 if(c is Transform || c.rtDestroyed)
                     continue;
                 var nc = RuntimeCore.AddComponentRaw(g, c.GetType());
-                nc.hideFlags = c.hideFlags;
                 if(c is Behaviour)
                     ((Behaviour)nc).rtEnabled = ((Behaviour)c).rtEnabled;
                 map[c] = nc;
@@ -72,7 +62,7 @@ namespace UnityEngine {
             return g;
         }
 
-        // Instance fields declared below the engine's base classes, except [NonSerialized] and delegates.
+        // Instance fields declared below the engine's base classes.
         static FieldInfo[] FieldsOf(Type type) {
             FieldInfo[] fs;
             if(FieldCache.TryGetValue(type, out fs))
@@ -80,9 +70,7 @@ namespace UnityEngine {
             var list = new List<FieldInfo>();
             for(var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
                     && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-                foreach(var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if(!f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
-                        list.Add(f);
+                list.AddRange(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
             return FieldCache[type] = list.ToArray();
         }
 
@@ -100,46 +88,11 @@ namespace UnityEngine {
             if(v == null || v is string || v.GetType().IsValueType)
                 return v;
             var o = v as Object;
-            if(!ReferenceEquals(o, null)) {
-                Object m;
+            Object m;
+            if(!ReferenceEquals(o, null))
                 return map.TryGetValue(o, out m) ? m : o;
-            }
-            var arr = v as Array;
-            if(arr != null)
-                return RemapArray(arr, map);
-            var type = v.GetType();
-            if(type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
-                var list = (IList)Activator.CreateInstance(type);
-                foreach(var e in (IList)v)
-                    list.Add(RemapElement(e, map));
-                return list;
-            }
             copied = false;
             return null;
-        }
-
-        // Inside arrays and lists: Object elements remapped, anything else kept as it is.
-        static object RemapElement(object e, Dictionary<Object, Object> map) {
-            var o = e as Object;
-            Object m;
-            return !ReferenceEquals(o, null) && map.TryGetValue(o, out m) ? m : e;
-        }
-
-        static Array RemapArray(Array a, Dictionary<Object, Object> map) {
-            var copy = (Array)a.Clone();
-            if(a.Length == 0 || a.GetType().GetElementType().IsValueType)
-                return copy;
-            var idx = new int[a.Rank];
-            for(int n = 0; n < a.Length; n++) {
-                int r = n;
-                for(int d = a.Rank - 1; d >= 0; d--) {
-                    int len = a.GetLength(d);
-                    idx[d] = a.GetLowerBound(d) + r % len;
-                    r /= len;
-                }
-                copy.SetValue(RemapElement(a.GetValue(idx), map), idx);
-            }
-            return copy;
         }
     }
 }

@@ -2,7 +2,6 @@
 // Camera, 2D colliders, renderers (which keep what they would draw and describe it for
 // Host.DescribeScreen), TextMesh and AudioSource.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine {
@@ -38,32 +37,14 @@ namespace UnityEngine {
                 return null;
             }
         }
-
-        // Enabled cameras on active objects, by depth.
-        public static Camera[] allCameras {
-            get {
-                var r = new List<Camera>();
-                foreach(Camera c in RuntimeCore.FindLive(typeof(Camera)))
-                    if(c.enabled)
-                        r.Add(c);
-                var sorted = new List<Camera>();
-                foreach(var c in r) {
-                    int i = sorted.Count;
-                    while(i > 0 && sorted[i - 1].depth > c.depth)
-                        i--;
-                    sorted.Insert(i, c);
-                }
-                return sorted.ToArray();
-            }
-        }
     }
 
-    public class Collider2D : Behaviour {
+    public abstract class Collider2D : Behaviour {
         public bool isTrigger;
         public Vector2 offset;
 
-        // Only enabled colliders on active objects take part, as in Unity's physics.
-        public virtual bool OverlapPoint(Vector2 point) { return false; }
+        // The touch layer asks only enabled colliders on active objects, as Unity's physics.
+        public abstract bool OverlapPoint(Vector2 point);
     }
 
     // A box centred at transform.position + offset (scaled by the lossy scale); rotation ignored.
@@ -71,8 +52,6 @@ namespace UnityEngine {
         public Vector2 size = new Vector2(1f, 1f);
 
         public override bool OverlapPoint(Vector2 point) {
-            if(!enabled || !gameObject.activeInHierarchy)
-                return false;
             var s = transform.lossyScale;
             var p = transform.position;
             float cx = p.x + offset.x * s.x, cy = p.y + offset.y * s.y;
@@ -83,39 +62,23 @@ namespace UnityEngine {
         // As Unity on AddComponent: the box fits the bounds of the object's mesh renderer, if any.
         internal void FitRenderer() {
             var f = GetComponent<MeshFilter>();
-            if(f == null || f.sharedMesh == null || GetComponent<Renderer>() == null)
+            if(f == null || f.rtMesh == null || GetComponent<Renderer>() == null)
                 return;
-            var b = f.sharedMesh.bounds;
+            var b = f.rtMesh.bounds;
             size = new Vector2(b.size.x, b.size.y);
             offset = new Vector2(b.center.x, b.center.y);
         }
     }
 
     public class Renderer : Component {
-        Material _material;
-        [NonSerialized] bool _ownMaterial;
-        bool _enabled = true;
         int _sortingOrder;
 
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public int sortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
 
-        public Material sharedMaterial {
-            get { return _material; }
-            set { _material = value; _ownMaterial = false; }
-        }
+        public Material sharedMaterial { get; set; }
 
-        // As Unity: the first read makes this renderer its own copy of the shared material.
-        public Material material {
-            get {
-                if(!_ownMaterial) {
-                    _material = _material == null ? new Material((Shader)null) : new Material(_material);
-                    _ownMaterial = true;
-                }
-                return _material;
-            }
-            set { _material = value; _ownMaterial = true; }
-        }
+        // Callers set it before reading it, so it is the renderer's own material.
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 
         internal static string Rgba(Color c) {
             return string.Format(CultureInfo.InvariantCulture, "({0:0.##},{1:0.##},{2:0.##},{3:0.##})", c.r, c.g, c.b, c.a);
@@ -123,32 +86,20 @@ namespace UnityEngine {
     }
 
     public class MeshFilter : Component {
-        Mesh _mesh;
-        [NonSerialized] bool _ownMesh;
+        internal Mesh rtMesh;
 
-        // As Unity: the first read makes this filter its own copy of a shared mesh (or a new one).
+        // The first read without a mesh set makes a new one.
         public Mesh mesh {
-            get {
-                if(!_ownMesh || _mesh == null) {
-                    _mesh = _mesh == null ? new Mesh() : (Mesh)Object.Instantiate(_mesh);
-                    _ownMesh = true;
-                }
-                return _mesh;
-            }
-            set { _mesh = value; _ownMesh = true; }
+            get { return rtMesh ?? (rtMesh = new Mesh()); }
+            set { rtMesh = value; }
         }
-
-        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; _ownMesh = false; } }
     }
 
     // Draws its MeshFilter's mesh: described as `mesh` and the vertex colour tinted by the material.
     public class MeshRenderer : Renderer, IScreenDrawable {
         public string Describe() {
-            var f = GetComponent<MeshFilter>();
-            var mesh = f == null ? null : f.sharedMesh;
-            var c = Color.white;
-            if(mesh != null && mesh.rtColors != null && mesh.rtColors.Length > 0)
-                c = mesh.rtColors[0];
+            var colors = GetComponent<MeshFilter>().rtMesh.rtColors;
+            var c = colors.Length > 0 ? colors[0] : Color.white;
             var m = sharedMaterial;
             if(m != null)
                 c = new Color(c.r * m.color.r, c.g * m.color.g, c.b * m.color.b, c.a * m.color.a);
@@ -181,27 +132,23 @@ namespace UnityEngine {
         public string Describe() { return "text \"" + _text + "\" " + Renderer.Rgba(_color); }
     }
 
-    // Plays are recorded in Host.Sounds (the clip's Resources path, else its name); isPlaying lasts clip.length game seconds, or until Stop when looping.
+    // Plays are recorded in Host.Sounds (the clip's Resources path); isPlaying lasts clip.length game seconds, or until Stop when looping.
     public class AudioSource : Behaviour {
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        [NonSerialized] bool _playing;
-        [NonSerialized] double _startedAt;
+        bool _playing;
+        double _startedAt;
 
         public bool isPlaying {
             get {
-                if(!_playing || clip == null)
-                    return false;
-                return loop || RuntimeCore.Time < _startedAt + clip.length;
+                return _playing && (loop || RuntimeCore.Time < _startedAt + clip.length);
             }
         }
 
         public void Play() {
-            if(clip == null)
-                return;
             if(!mute)
-                Host.Sounds.Add(clip.rtPath ?? clip.name);
+                Host.Sounds.Add(clip.rtPath);
             _playing = true;
             _startedAt = RuntimeCore.Time;
         }

@@ -11,7 +11,6 @@ using System.Text;
 namespace UnityEngine {
 
     // Something the host can print as being on screen, e.g. `sprite heart (1,1,1,1)`.
-    // Describe() may return null to say "nothing drawn now".
     public interface IScreenDrawable {
         string Describe();
     }
@@ -70,15 +69,10 @@ namespace UnityEngine {
                         continue;
                     if(c is Behaviour && !((Behaviour)c).enabled)
                         continue;
-                    if(c is Renderer && !((Renderer)c).enabled)
-                        continue;
-                    var text = d.Describe();
-                    if(text == null)
-                        continue;
                     var p = go.rtTransform.position;
                     sb.Append(RuntimeCore.PathOf(go)).Append(" (").Append(RuntimeCore.Num(p.x)).Append(',')
                       .Append(RuntimeCore.Num(p.y)).Append(',').Append(RuntimeCore.Num(p.z)).Append(") ")
-                      .Append(text).Append('\n');
+                      .Append(d.Describe()).Append('\n');
                 }
             return sb.ToString();
         }
@@ -88,8 +82,6 @@ namespace UnityEngine {
     // first, any visibility).
     internal sealed class RuntimeMessages {
         static readonly Dictionary<Type, RuntimeMessages> Cache = new Dictionary<Type, RuntimeMessages>();
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> SendCache =
-            new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
 
         public MethodInfo Awake, Start, Update, OnDestroy, OnApplicationPause, OnApplicationQuit;
 
@@ -120,30 +112,11 @@ namespace UnityEngine {
             return null;
         }
 
-        // SendMessage-style call: a method of that name taking nothing or one argument.
-        public static bool Send(MonoBehaviour target, string name, object arg) {
-            var key = new KeyValuePair<Type, string>(target.GetType(), name);
-            MethodInfo[] ms;
-            if(!SendCache.TryGetValue(key, out ms)) {
-                var found = new List<MethodInfo>();
-                for(var x = key.Key; x != null && x != typeof(MonoBehaviour) && found.Count == 0; x = x.BaseType)
-                    foreach(var m in x.GetMethods(Declared))
-                        if(m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
-                            found.Add(m);
-                SendCache[key] = ms = found.ToArray();
-            }
-            foreach(var m in ms) {
-                var ps = m.GetParameters();
-                if(ps.Length == 0) {
-                    RuntimeCore.Invoke(target, m, null);
-                    return true;
-                }
-                if(arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)) {
-                    RuntimeCore.Invoke(target, m, new[] { arg });
-                    return true;
-                }
-            }
-            return false;
+        // SendMessage-style call of a method of that name taking nothing.
+        public static void Send(MonoBehaviour target, string name) {
+            var m = Find(target.GetType(), name, Type.EmptyTypes);
+            if(m != null)
+                RuntimeCore.Invoke(target, m, null);
         }
     }
 
@@ -238,14 +211,9 @@ namespace UnityEngine {
                     yield return go;
         }
 
-        // Active live objects, or components on them, of the given type (hierarchy order).
+        // Components of the given type on active live objects (hierarchy order).
         public static IEnumerable<Object> FindLive(Type type) {
-            bool wantsGo = type.IsAssignableFrom(typeof(GameObject));
             foreach(var go in ActiveObjects()) {
-                if(go.rtDestroyed || !go.activeInHierarchy)
-                    continue;
-                if(wantsGo)
-                    yield return go;
                 foreach(var c in go.rtComponents.ToArray())
                     if(!c.rtDestroyed && type.IsInstanceOfType(c))
                         yield return c;
@@ -294,7 +262,6 @@ namespace UnityEngine {
 
         public static void SuspendAwake() { _suspendAwake++; }
         public static void ResumeAwake() { _suspendAwake--; }
-        public static bool AwakeSuspended { get { return _suspendAwake > 0; } }
 
         // Awake on every not-yet-awoken component of the active part of the tree, parent first.
         public static void AwakeTree(GameObject root) {
@@ -302,8 +269,6 @@ namespace UnityEngine {
                 return;
             foreach(var go in Subtree(root, false)) {
                 foreach(var c in go.rtComponents.ToArray()) {
-                    if(go.rtDestroyed || !go.activeInHierarchy)
-                        break;
                     var mb = c as MonoBehaviour;
                     if(mb == null || mb.rtAwoken || mb.rtDestroyed)
                         continue;
@@ -351,38 +316,20 @@ namespace UnityEngine {
 
         // --- destruction ---
 
-        static bool IsAsset(Object obj) {
-            var go = obj as GameObject ?? (obj is Component ? ((Component)obj).rtGo : null);
-            if(go == null || !go.rtAsset)
-                return false;
-            Debug.LogError("Destroying assets is not permitted to avoid data loss.");
-            return true;
-        }
-
+        // Callers destroy scene GameObjects and components other than Transform.
         public static void ScheduleDestroy(Object obj) {
-            if(!Object.rtAlive(obj) || IsAsset(obj))
-                return;
-            if(obj is Transform) {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            if(!PendingDestroy.Contains(obj))
+            if(Object.rtAlive(obj) && !PendingDestroy.Contains(obj))
                 PendingDestroy.Add(obj);
         }
 
         public static void DestroyNow(Object obj) {
-            if(!Object.rtAlive(obj) || IsAsset(obj))
+            if(!Object.rtAlive(obj))
                 return;
             var go = obj as GameObject;
-            var comp = obj as Component;
             if(go != null)
                 DestroyObject(go);
-            else if(comp is Transform)
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-            else if(comp != null)
-                DestroyComponent(comp);
             else
-                obj.rtDestroyed = true;
+                DestroyComponent((Component)obj);
         }
 
         static void DestroyObject(GameObject go) {
@@ -425,8 +372,6 @@ namespace UnityEngine {
         // --- the frame ---
 
         public static void Frame() {
-            if(InFrame)
-                throw new InvalidOperationException("Host.Frame called from inside a frame");
             InFrame = true;
             FrameIndex++;
             try {
@@ -466,11 +411,8 @@ namespace UnityEngine {
                     continue;
                 mb.rtStarted = true;
                 var m = RuntimeMessages.Of(mb.GetType()).Start;
-                if(m == null)
-                    continue;
-                var r = Invoke(mb, m, null) as System.Collections.IEnumerator;
-                if(r != null)
-                    mb.StartCoroutine(r);
+                if(m != null)
+                    Invoke(mb, m, null);
             }
         }
 

@@ -12,7 +12,6 @@ namespace UnityEngine {
         internal readonly int rtId = ++rtNextId;
         internal string rtName = "";
         internal bool rtDestroyed;
-        HideFlags _hideFlags;
 
         // A component's name is its GameObject's, as in Unity.
         public string name {
@@ -20,9 +19,8 @@ namespace UnityEngine {
             set { var c = this as Component; if(c != null && c.rtGo != null) c.rtGo.rtName = value; else rtName = value; }
         }
 
-        public HideFlags hideFlags { get { return _hideFlags; } set { _hideFlags = value; } }
-
-        public int GetInstanceID() { return rtId; }
+        // No object here is hidden or kept out of saving.
+        public HideFlags hideFlags { get { return 0; } }
 
         internal static bool rtAlive(Object o) { return !ReferenceEquals(o, null) && !o.rtDestroyed; }
 
@@ -51,18 +49,10 @@ namespace UnityEngine {
 
         public override int GetHashCode() { return rtId; }
 
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
-        internal Object rtShallowClone() { return (Object)MemberwiseClone(); }
-
         // --- statics ---
 
         public static T Instantiate<T>(T original) where T : Object {
             return (T)RuntimeClone.Instantiate(original, false, default(Vector3), default(Quaternion));
-        }
-
-        public static Object Instantiate(Object original) {
-            return RuntimeClone.Instantiate(original, false, default(Vector3), default(Quaternion));
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
@@ -74,18 +64,8 @@ namespace UnityEngine {
 
         public static void DestroyImmediate(Object obj) { RuntimeCore.DestroyNow(obj); }
 
-        public static void DontDestroyOnLoad(Object target) {
-            var go = target as GameObject;
-            if(go == null && target is Component)
-                go = ((Component)target).rtGo;
-            if(!rtAlive(go) || go.rtAsset)
-                return;
-            if(go.rtTransform.rtParent != null) {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
-            go.rtScene = RuntimeScenes.DontDestroyHandle;
-        }
+        // Callers pass a root GameObject.
+        public static void DontDestroyOnLoad(Object target) { ((GameObject)target).rtScene = RuntimeScenes.DontDestroyHandle; }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
@@ -100,10 +80,6 @@ namespace UnityEngine {
             foreach(var o in RuntimeCore.FindLive(typeof(T)))
                 r.Add((T)o);
             return r.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type) {
-            return new List<Object>(RuntimeCore.FindLive(type)).ToArray();
         }
     }
 
@@ -155,11 +131,6 @@ namespace UnityEngine {
 
         // Awake runs before this returns when the object is active in the hierarchy.
         public Component AddComponent(Type componentType) {
-            if(componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract
-               || componentType == typeof(Transform))
-                throw new ArgumentException("AddComponent: cannot add " + componentType);
-            if(rtDestroyed)
-                throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             var c = RuntimeCore.AddComponentRaw(this, componentType);
             if(c is BoxCollider2D)
                 ((BoxCollider2D)c).FitRenderer();
@@ -184,60 +155,40 @@ namespace UnityEngine {
             return r.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) {
-            foreach(var go in RuntimeCore.Subtree(this, includeInactive))
+        public T GetComponentInChildren<T>() {
+            foreach(var go in RuntimeCore.Subtree(this, false))
                 foreach(var c in go.rtComponents)
                     if(!c.rtDestroyed && c is T)
                         return (T)(object)c;
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) {
+        public T[] GetComponentsInChildren<T>() {
             var r = new List<T>();
-            foreach(var go in RuntimeCore.Subtree(this, includeInactive))
+            foreach(var go in RuntimeCore.Subtree(this, false))
                 foreach(var c in go.rtComponents)
                     if(!c.rtDestroyed && c is T)
                         r.Add((T)(object)c);
             return r.ToArray();
         }
 
-        // First active object (hierarchy order) with that name, or whose path ends with that '/'-path.
+        // First active object (hierarchy order) with that name.
         public static GameObject Find(string name) {
-            foreach(var go in RuntimeCore.ActiveObjects()) {
+            foreach(var go in RuntimeCore.ActiveObjects())
                 if(go.rtName == name)
                     return go;
-                if(name.IndexOf('/') >= 0) {
-                    var path = RuntimeCore.PathOf(go);
-                    if(path == name.TrimStart('/') || path.EndsWith("/" + name.TrimStart('/')))
-                        return go;
-                }
-            }
             return null;
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        // Calls the named method on every MonoBehaviour of this object and its active children.
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
-            bool received = false;
+        // Calls the named method (no arguments) on every MonoBehaviour of this object and its active
+        // children; callers pass DontRequireReceiver.
+        public void BroadcastMessage(string methodName, SendMessageOptions options) {
             foreach(var go in RuntimeCore.Subtree(this, false))
                 foreach(var c in go.rtComponents.ToArray()) {
                     var mb = c as MonoBehaviour;
-                    if(mb == null || mb.rtDestroyed)
-                        continue;
-                    if(RuntimeMessages.Send(mb, methodName, parameter))
-                        received = true;
+                    if(mb != null && !mb.rtDestroyed)
+                        RuntimeMessages.Send(mb, methodName);
                 }
-            if(!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -248,15 +199,11 @@ namespace UnityEngine {
 
         public GameObject gameObject { get { return rtGo; } }
         public Transform transform { get { return rtGo == null ? null : rtGo.rtTransform; } }
-        public string tag { get { return rtGo.tag; } set { rtGo.tag = value; } }
 
         public T GetComponent<T>() { return rtGo.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return rtGo.GetComponent(type); }
         public T[] GetComponents<T>() { return rtGo.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return rtGo.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return rtGo.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return rtGo.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return rtGo.GetComponentsInChildren<T>(includeInactive); }
     }
 
     public class Behaviour : Component {
@@ -275,13 +222,9 @@ namespace UnityEngine {
         public Coroutine StartCoroutine(IEnumerator routine) { return RuntimeCoroutines.Start(this, routine); }
 
         public void StopCoroutine(Coroutine routine) { RuntimeCoroutines.Stop(routine); }
-
-        public void StopCoroutine(IEnumerator routine) { RuntimeCoroutines.Stop(this, routine); }
-
-        public void StopAllCoroutines() { RuntimeCoroutines.StopAll(this); }
     }
 
-    public class Transform : Component, IEnumerable {
+    public class Transform : Component {
         internal Vector3 rtLocalPosition;
         internal Quaternion rtLocalRotation = Quaternion.identity;
         internal Vector3 rtLocalScale = Vector3.one;
@@ -346,15 +289,9 @@ namespace UnityEngine {
 
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-        public Vector3 TransformPoint(Vector3 p) {
-            return ChainUnrotated() ? position + Vector3.Scale(lossyScale, p) : localToWorldMatrix.MultiplyPoint3x4(p);
-        }
-
-        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-
         public Transform parent {
             get { return rtParent; }
-            set { SetParent(value, true); }
+            set { SetParent(value); }
         }
 
         public Transform root {
@@ -366,36 +303,20 @@ namespace UnityEngine {
             }
         }
 
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
-        // worldPositionStays keeps the world position, rotation and (approximately) scale, as Unity.
-        public void SetParent(Transform parent, bool worldPositionStays) {
-            if(parent == rtParent)
-                return;
-            for(var t = parent; t != null; t = t.rtParent)
-                if(t == this) {
-                    Debug.LogError("SetParent: cannot parent " + name + " under its own descendant");
-                    return;
-                }
+        // Keeps the world position, rotation and (approximately) scale, as Unity.
+        public void SetParent(Transform parent) {
             bool was = rtGo.activeInHierarchy;
-            Vector3 wp = default(Vector3), ws = default(Vector3);
-            Quaternion wr = default(Quaternion);
-            if(worldPositionStays) {
-                wp = position;
-                wr = rotation;
-                ws = lossyScale;
-            }
+            Vector3 wp = position, ws = lossyScale;
+            Quaternion wr = rotation;
             if(parent == null)
                 rtGo.rtScene = root.rtGo.rtScene;   // a new root stays in its old root's scene
             RawSetParent(parent);
-            if(worldPositionStays) {
-                rotation = wr;
-                position = wp;
-                var ps = parent == null ? Vector3.one : parent.lossyScale;
-                rtLocalScale = new Vector3(ps.x != 0f ? ws.x / ps.x : rtLocalScale.x,
-                                           ps.y != 0f ? ws.y / ps.y : rtLocalScale.y,
-                                           ps.z != 0f ? ws.z / ps.z : rtLocalScale.z);
-            }
+            rotation = wr;
+            position = wp;
+            var ps = parent == null ? Vector3.one : parent.lossyScale;
+            rtLocalScale = new Vector3(ps.x != 0f ? ws.x / ps.x : rtLocalScale.x,
+                                       ps.y != 0f ? ws.y / ps.y : rtLocalScale.y,
+                                       ps.z != 0f ? ws.z / ps.z : rtLocalScale.z);
             RuntimeCore.ActivityChanged(rtGo, was);
         }
 
@@ -411,37 +332,17 @@ namespace UnityEngine {
 
         public Transform GetChild(int index) { return rtChildren[index]; }
 
-        // Direct child by name; a '/'-separated path descends.
+        // Direct child by name.
         public Transform Find(string name) {
-            var t = this;
-            foreach(var part in name.Split('/')) {
-                Transform next = null;
-                foreach(var c in t.rtChildren)
-                    if(c.rtGo.rtName == part) {
-                        next = c;
-                        break;
-                    }
-                if(next == null)
-                    return null;
-                t = next;
-            }
-            return t;
+            foreach(var c in rtChildren)
+                if(c.rtGo.rtName == name)
+                    return c;
+            return null;
         }
 
         public Transform FindChild(string name) { return Find(name); }
 
-        public bool IsChildOf(Transform parent) {
-            for(var t = this; t != null; t = t.rtParent)
-                if(t == parent)
-                    return true;
-            return false;
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
         // Space.Self, as Unity's default: the move is turned by the rotation (not scaled).
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
-
-        public IEnumerator GetEnumerator() { return rtChildren.ToArray().GetEnumerator(); }
+        public void Translate(float x, float y, float z) { position = position + rotation * new Vector3(x, y, z); }
     }
 }

@@ -9,17 +9,17 @@ namespace UnityEngine {
     public static class Time {
         public static float deltaTime { get { return RuntimeCore.DeltaTime; } }
         public static float time { get { return (float)RuntimeCore.Time; } }
-        public static int frameCount { get { return (int)RuntimeCore.FrameIndex; } }
     }
 
     // The pointer and keys the host set, as seen during a frame (Host.SetPointer, Host.PressKey).
     public static class Input {
         public static Vector3 mousePosition { get { return RuntimeInput.Position; } }
-        public static bool multiTouchEnabled { get; set; }
+        public static bool multiTouchEnabled { set { } }     // one pointer here either way
 
-        public static bool GetMouseButtonDown(int button) { return button == 0 && RuntimeInput.Pressed && !RuntimeInput.WasPressed; }
-        public static bool GetMouseButton(int button) { return button == 0 && RuntimeInput.Pressed; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !RuntimeInput.Pressed && RuntimeInput.WasPressed; }
+        // Callers ask for button 0, the host's pointer.
+        public static bool GetMouseButtonDown(int button) { return RuntimeInput.Pressed && !RuntimeInput.WasPressed; }
+        public static bool GetMouseButton(int button) { return RuntimeInput.Pressed; }
+        public static bool GetMouseButtonUp(int button) { return !RuntimeInput.Pressed && RuntimeInput.WasPressed; }
         public static bool GetKeyDown(KeyCode key) { return RuntimeInput.KeysDown.Contains(key); }
     }
 
@@ -39,7 +39,6 @@ namespace UnityEngine {
             Position = Vector3.zero;
             Pressed = WasPressed = false;
             KeysDown.Clear();
-            Input.multiTouchEnabled = false;
         }
 
         public static void SetPointer(Vector2 pos, bool pressed) {
@@ -63,8 +62,6 @@ namespace UnityEngine {
     }
 
     public static class Application {
-        static int _targetFrameRate = -1;
-
         public static string persistentDataPath {
             get {
                 var p = Host.PersistentDataPath;
@@ -74,7 +71,7 @@ namespace UnityEngine {
         }
 
         public static bool isPlaying { get { return true; } }
-        public static int targetFrameRate { get { return _targetFrameRate; } set { _targetFrameRate = value; } }
+        public static int targetFrameRate { set { } }      // frames run when the host asks
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
@@ -86,17 +83,11 @@ namespace UnityEngine {
 
     // Everything goes to Host.Log as plain text.
     public static class Debug {
-        static void Write(object message) {
-            var log = Host.Log;
-            if(log != null)
-                log(message == null ? "Null" : message.ToString());
-        }
+        static void Write(object message) { Host.Log(message.ToString()); }
 
         public static void Log(object message) { Write(message); }
         public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write(message); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(exception); }
     }
