@@ -1,13 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Threading;
-using ralnoBex.Ads;
 using UnityEngine;
 using Xunit;
 
 namespace Tests {
-    // The engine stand-in is global state: tests that drive it share one collection.
-    [Collection("Host")]
     public class AppConfiguratorTests {
         const string Saved = "{\"AdMediator\":{\"from\":\"saved\"}}";
 
@@ -18,10 +15,10 @@ namespace Tests {
             public void Deserialize(BinaryReader reader) { Json = reader.ReadString(); }
         }
 
-        static AppConfigurator Start(string savedJson) {
+        static AppConfigurator Start(string savedJson, List<string> log) {
             Host.Reset();
-            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "appconf-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Host.PersistentDataPath);
+            Host.Log = log.Add;
+            Host.PersistentDataPath = GameRun.NewDataPath();
             if (savedJson != null)
                 Storage.Save(new TextFile { Json = savedJson }, "appconfig");
             var conf = new GameObject("AppConfigurator").AddComponent<AppConfigurator>();
@@ -29,37 +26,23 @@ namespace Tests {
             return conf;
         }
 
-        static string AdSection(AppConfigurator conf) {
-            var acs = (AdMediatorACS)conf.Services[0];
-            return acs.Section == null ? null : acs.Section.ToJsonString();
-        }
-
         [Fact]
-        public void LoadUsesTheBundledConfigWhenNothingIsSaved() {
-            var conf = Start(null);
-            Assert.NotNull(AdSection(conf));
-            Assert.DoesNotContain("saved", conf.Config.ToJson().ToJsonString());
-        }
-
-        [Fact]
-        public void LoadPrefersTheSavedConfig() {
-            var conf = Start(Saved);
-            Assert.Contains("saved", conf.Config.ToJson().ToJsonString());
-            Assert.Contains("saved", AdSection(conf));
+        public void LoadPrefersTheSavedConfigToTheBundledOne() {
+            var log = new List<string>();
+            Assert.DoesNotContain("saved", Start(null, log).Config.ToJson().ToJsonString());
+            Assert.Contains("saved", Start(Saved, log).Config.ToJson().ToJsonString());
         }
 
         [Fact]
         public void FailedDownloadKeepsTheLoadedConfig() {
-            var conf = Start(Saved);
-            Assert.True(conf.IsDownloading);
-            // No network here: the download fails; frames run until it is over (30 s at most).
-            for (int i = 0; i < 600 && conf.IsDownloading; i++) {
+            var log = new List<string>();
+            var conf = Start(Saved, log);
+            // No network here: the download fails; frames run until it says so (30 s at most).
+            var until = DateTime.Now.AddSeconds(35);
+            while (!log.Exists(l => l.Contains("download failed")) && DateTime.Now < until)
                 Host.Frame();
-                Thread.Sleep(50);
-            }
-            Assert.False(conf.IsDownloading);
+            Assert.Contains(log, l => l.Contains("download failed"));
             Assert.Contains("saved", conf.Config.ToJson().ToJsonString());
-            Assert.Contains("saved", AdSection(conf));
             var file = new TextFile();
             Assert.True(Storage.Load(file, "appconfig"));
             Assert.Equal(Saved, file.Json);

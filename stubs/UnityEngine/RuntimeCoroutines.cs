@@ -40,7 +40,7 @@ namespace UnityEngine {
     }
 
     // HTTP GET; a failed request sets error.
-    public class WWW : IDisposable {
+    public class WWW {
         static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         readonly string _url;
@@ -72,7 +72,6 @@ namespace UnityEngine {
         public bool isDone { get { return _done; } }
         public string text { get { return _done ? _text : ""; } }
         public string error { get { return _done ? _error : null; } }
-        public void Dispose() { }
     }
 
     internal static class RuntimeCoroutines {

@@ -15,58 +15,23 @@ namespace ralnoBex.AppConfigurator
     {
         readonly List<AppConfiguratorService> _services = new List<AppConfiguratorService>();
 
-        AppConfig _config;
-
-        bool _downloading;
-
         public abstract string Url { get; }
 
         /// <summary>
         /// The config now in use (null before Load).
         /// </summary>
-        public AppConfig Config
-        {
-            get { return _config; }
-        }
-
-        public IList<AppConfiguratorService> Services
-        {
-            get { return _services.AsReadOnly(); }
-        }
-
-        /// <summary>
-        /// True while the download started by Load is under way.
-        /// </summary>
-        public bool IsDownloading
-        {
-            get { return _downloading; }
-        }
+        public AppConfig Config { get; private set; }
 
         public void Load()
         {
-            _services.Clear();
             this.RegisterServices();
-
-            _config = this.LoadSavedConfig();
-            if ( _config == null )
-            {
-                _config = this.LoadDefaultConfig();
-            }
-            this.Apply( _config );
-
-            if ( !_downloading )
-            {
-                _downloading = true;
-                this.StartCoroutine( this.Download() );
-            }
+            this.Apply( this.LoadConfig() ?? this.LoadDefaultConfig() );
+            this.StartCoroutine( this.Download() );
         }
 
         protected void AddService( AppConfiguratorService service )
         {
-            if ( service != null && !_services.Contains( service ) )
-            {
-                _services.Add( service );
-            }
+            _services.Add( service );
         }
 
         protected abstract void RegisterServices();
@@ -80,77 +45,39 @@ namespace ralnoBex.AppConfigurator
 
         protected abstract void SaveConfig( AppConfig config );
 
-        AppConfig LoadSavedConfig()
-        {
-            try
-            {
-                return this.LoadConfig();
-            }
-            catch ( Exception e )
-            {
-                // A damaged saved copy falls back to the bundled one.
-                Debug.LogWarning( "AppConfigurator: the saved config is unreadable: " + e.Message );
-                return null;
-            }
-        }
-
         void Apply( AppConfig config )
         {
+            this.Config = config;
             foreach ( var service in _services )
             {
-                service.TakeSection( config != null ? config.GetSection( service.SectionName ) : null );
-            }
-        }
-
-        WWW StartDownload()
-        {
-            try
-            {
-                return new WWW( this.Url );
-            }
-            catch ( Exception e )
-            {
-                Debug.LogWarning( "AppConfigurator: cannot download the config: " + e.Message );
-                return null;
+                service.Section = config.GetSection( service.SectionName );
             }
         }
 
         IEnumerator Download()
         {
-            var www = this.StartDownload();
-            if ( www == null )
+            var www = new WWW( this.Url );
+            yield return www;
+
+            if ( !string.IsNullOrEmpty( www.error ) )
             {
-                _downloading = false;
+                Debug.Log( "AppConfigurator: config download failed (" + www.error + "), keeping the loaded config" );
                 yield break;
             }
 
-            using ( www )
+            AppConfig config;
+            try
             {
-                yield return www;
-                _downloading = false;
-
-                if ( !string.IsNullOrEmpty( www.error ) )
-                {
-                    Debug.LogWarning( "AppConfigurator: config download failed (" + www.error + "), keeping the loaded config" );
-                    yield break;
-                }
-
-                AppConfig config;
-                try
-                {
-                    config = new AppConfig( www.text );
-                }
-                catch ( Exception e )
-                {
-                    Debug.LogWarning( "AppConfigurator: the downloaded config is not JSON (" + e.Message + "), keeping the loaded config" );
-                    yield break;
-                }
-
-                _config = config;
-                this.SaveConfig( config );
-                this.Apply( config );
-                Debug.Log( "AppConfigurator: config downloaded" );
+                config = new AppConfig( www.text );
             }
+            catch ( Exception e )
+            {
+                Debug.Log( "AppConfigurator: the downloaded config is not JSON (" + e.Message + "), keeping the loaded config" );
+                yield break;
+            }
+
+            this.SaveConfig( config );
+            this.Apply( config );
         }
     }
 }

@@ -9,26 +9,13 @@ namespace ralnoBex.AppConfigurator
 {
     public abstract class AppConfiguratorService
     {
-        readonly string _sectionName;
-
         protected AppConfiguratorService( string sectionName )
         {
-            _sectionName = sectionName;
+            this.SectionName = sectionName;
         }
 
-        public string SectionName
-        {
-            get { return _sectionName; }
-        }
+        public string SectionName { get; private set; }
 
-        /// <summary>
-        /// The section last handed to this service.
-        /// </summary>
-        public JsonNode Section { get; private set; }
-
-        protected internal virtual void TakeSection( JsonNode section )
-        {
-            this.Section = section;
-        }
+        public JsonNode Section { get; internal set; }
     }
 }
