@@ -43,7 +43,7 @@ public class DataTreeNode
     public DataTreeNode GetNode(string path, bool create = false)
     {
         DataTreeNode node = this;
-        foreach (string name in SplitPath(path))
+        foreach (string name in path.Split('.'))
         {
             DataTreeNode child;
             if (!node._children.TryGetValue(name, out child))
@@ -68,11 +68,6 @@ public class DataTreeNode
     {
         string name;
         DataTreeNode parent = GetParent(path, true, out name);
-        if (parent == null || parent == node)
-        {
-            return;
-        }
-
         if (parent._children.ContainsKey(name))
         {
             if (!overwrite)
@@ -202,24 +197,13 @@ public class DataTreeNode
             case ValueType.String:
                 node._value = reader.ReadString();
                 break;
-            default:
-                throw new InvalidDataException("unknown value type " + (byte)type);
         }
 
         int count = reader.ReadInt32();
-        if (count < 0)
-        {
-            throw new InvalidDataException("negative child count");
-        }
         for (int i = 0; i < count; i++)
         {
             string name = reader.ReadString();
-            DataTreeNode child = Read(reader);
-            if (node._children.ContainsKey(name))
-            {
-                throw new InvalidDataException("duplicate child " + name);
-            }
-            node.AddChild(name, child);
+            node.AddChild(name, Read(reader));
         }
         return node;
     }
@@ -242,26 +226,11 @@ public class DataTreeNode
 
     #region Helpers
 
-    private static string[] SplitPath(string path)
-    {
-        if (string.IsNullOrEmpty(path))
-        {
-            return new string[0];
-        }
-        return path.Split('.');
-    }
-
     // The node that holds (or would hold) the path's last part; name gets that part.
     private DataTreeNode GetParent(string path, bool create, out string name)
     {
-        string[] parts = SplitPath(path);
-        if (parts.Length == 0)
-        {
-            name = null;
-            return null;
-        }
-        name = parts[parts.Length - 1];
         int dot = path.LastIndexOf('.');
+        name = path.Substring(dot + 1);
         return dot < 0 ? this : GetNode(path.Substring(0, dot), create);
     }
 

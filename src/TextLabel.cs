@@ -36,7 +36,6 @@ public class TextLabel : MonoBehaviour
     private int _maxWidth;
 
     private TextMesh _mesh;
-    private TextLabelInfo _info;
     private Vector2 _size;
     private bool _dirty = true;
 
@@ -44,55 +43,46 @@ public class TextLabel : MonoBehaviour
 
     public Font Font
     {
-        get { return _font; }
         set { _font = value; _dirty = true; }
     }
 
     public int FontSize
     {
-        get { return _fontSize; }
         set { _fontSize = value; _dirty = true; }
     }
 
     public string Text
     {
-        get { return _text; }
         set { _text = value ?? string.Empty; _dirty = true; }
     }
 
     public Color Color
     {
-        get { return _color; }
         set { _color = value; _dirty = true; }
     }
 
     public int SpacingX
     {
-        get { return _spacingX; }
         set { _spacingX = value; _dirty = true; }
     }
 
     public int SpacingY
     {
-        get { return _spacingY; }
         set { _spacingY = value; _dirty = true; }
     }
 
     public HorizontalAlignment Horizontal
     {
-        get { return _horizontal; }
         set { _horizontal = value; _dirty = true; }
     }
 
     public VerticalAlignment Vertical
     {
-        get { return _vertical; }
         set { _vertical = value; _dirty = true; }
     }
 
     public int SortingOrder
     {
-        get { return _sortingOrder; }
         set { _sortingOrder = value; _dirty = true; }
     }
 
@@ -101,7 +91,6 @@ public class TextLabel : MonoBehaviour
     /// </summary>
     public int MaxWidth
     {
-        get { return _maxWidth; }
         set { _maxWidth = value; _dirty = true; }
     }
 
@@ -124,7 +113,7 @@ public class TextLabel : MonoBehaviour
 
     protected void Awake()
     {
-        Mesh();
+        _mesh = gameObject.AddComponent<TextMesh>();
     }
 
     public void Update()
@@ -135,14 +124,13 @@ public class TextLabel : MonoBehaviour
         }
         _dirty = false;
 
-        _info = Layout();
-        _size = new Vector2(_info.MaxLength, LineHeight * _info.String.Count - _spacingY);
+        TextLabelInfo info = Layout();
+        _size = new Vector2(info.MaxLength, LineHeight * info.String.Count - _spacingY);
 
-        TextMesh mesh = Mesh();
-        mesh.text = string.Join("\n", _info.String.ToArray());
-        mesh.color = _color;
-        mesh.fontSize = _fontSize;
-        mesh.font = _font;
+        _mesh.text = string.Join("\n", info.String.ToArray());
+        _mesh.color = _color;
+        _mesh.fontSize = _fontSize;
+        _mesh.font = _font;
     }
 
     #region Layout
@@ -198,19 +186,6 @@ public class TextLabel : MonoBehaviour
             info.Append(line.ToString(), Width(line.Length));
         }
         return info;
-    }
-
-    private TextMesh Mesh()
-    {
-        if (_mesh == null)
-        {
-            _mesh = GetComponent<TextMesh>();
-            if (_mesh == null)
-            {
-                _mesh = gameObject.AddComponent<TextMesh>();
-            }
-        }
-        return _mesh;
     }
 
     #endregion

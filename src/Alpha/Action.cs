@@ -69,15 +69,11 @@ namespace Alpha {
         bool _done;
 
         protected ActionFiniteTime(float duration) {
-            _duration = duration > 0f ? duration : 0f;
+            _duration = duration;
         }
 
         public float Duration {
             get { return _duration; }
-        }
-
-        public float Elapsed {
-            get { return _elapsed; }
         }
 
         public override bool IsDone {

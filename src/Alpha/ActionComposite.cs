@@ -16,7 +16,7 @@ namespace Alpha {
         bool _childStarted;
 
         public ActionSequence(params ActionFiniteTime[] actions) : base(TotalDuration(actions)) {
-            _actions = actions ?? new ActionFiniteTime[0];
+            _actions = actions;
             _ends = new float[_actions.Length];
             float end = 0f;
             for(int i = 0; i < _actions.Length; i++) {
@@ -27,9 +27,8 @@ namespace Alpha {
 
         static float TotalDuration(ActionFiniteTime[] actions) {
             float d = 0f;
-            if(actions != null)
-                foreach(var a in actions)
-                    d += a.Duration;
+            foreach(var a in actions)
+                d += a.Duration;
             return d;
         }
 
@@ -72,14 +71,13 @@ namespace Alpha {
         readonly ActionFiniteTime[] _actions;
 
         public ActionUnion(params ActionFiniteTime[] actions) : base(LongestDuration(actions)) {
-            _actions = actions ?? new ActionFiniteTime[0];
+            _actions = actions;
         }
 
         static float LongestDuration(ActionFiniteTime[] actions) {
             float d = 0f;
-            if(actions != null)
-                foreach(var a in actions)
-                    d = Math.Max(d, a.Duration);
+            foreach(var a in actions)
+                d = Math.Max(d, a.Duration);
             return d;
         }
 
@@ -115,16 +113,15 @@ namespace Alpha {
         readonly int _times;
         int _count;
 
-        public ActionRepeat(ActionFiniteTime action, int times) : base(action.Duration * Math.Max(0, times)) {
+        public ActionRepeat(ActionFiniteTime action, int times) : base(action.Duration * times) {
             _action = action;
-            _times = Math.Max(0, times);
+            _times = times;
         }
 
         protected internal override void Start(IActionTarget target) {
             base.Start(target);
             _count = 0;
-            if(_times > 0)
-                _action.Start(target);
+            _action.Start(target);
         }
 
         protected internal override void Stop() {
@@ -154,9 +151,6 @@ namespace Alpha {
     /// Never ends; it leaves the manager only when stopped or when its target is destroyed.
     /// </summary>
     public class ActionRepeatForever : Action {
-        // Restarts allowed within one tick, against actions far shorter than a frame.
-        const int MaxRunsPerStep = 1000;
-
         readonly ActionFiniteTime _action;
 
         public ActionRepeatForever(ActionFiniteTime action) {
@@ -179,10 +173,10 @@ namespace Alpha {
 
         protected internal override float Step(float dt) {
             float left = _action.Step(dt);
-            for(int runs = 0; _action.IsDone && !IsStopped; runs++) {
+            while(_action.IsDone && !IsStopped) {
                 _action.Start(Target);
                 // An action without duration runs once a tick rather than endlessly.
-                if(_action.Duration <= 0f || runs >= MaxRunsPerStep)
+                if(_action.Duration <= 0f)
                     break;
                 left = _action.Step(left);
             }

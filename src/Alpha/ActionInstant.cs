@@ -15,8 +15,7 @@ namespace Alpha {
         }
 
         protected override void Execute() {
-            if(_func != null)
-                _func(Target);
+            _func(Target);
         }
     }
 

@@ -21,8 +21,6 @@ namespace Alpha {
         readonly List<Entry> _snapshot = new List<Entry>();
 
         public void AddAction(IActionTarget target, Action action) {
-            if(target == null || action == null)
-                return;
             _entries.Add(new Entry { Target = target, Action = action });
         }
 

@@ -10,8 +10,6 @@ namespace Alpha {
         /// Puts the object on the layer and, when recursive, all objects below it too.
         /// </summary>
         public static void SetLayer(GameObject go, int layer, bool recursive) {
-            if(go == null)
-                return;
             go.layer = layer;
             if(!recursive)
                 return;

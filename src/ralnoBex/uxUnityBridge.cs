@@ -21,8 +21,6 @@ namespace ralnoBex
     /// </summary>
     public abstract class uxUnityBridge
     {
-        protected uxUnityBridge()
-        { }
     }
 
     /// <summary>
@@ -32,9 +30,6 @@ namespace ralnoBex
     {
         // Made with the component, so CreateNativeInstance can store into it during Awake.
         protected uxNativeBridge _bridge = new uxNativeBridge();
-
-        protected uxUnityBridgeBehaviour()
-        { }
 
         protected virtual void Awake()
         {
