@@ -4,7 +4,6 @@ using UnityEngine;
 using Xunit;
 
 namespace Tests {
-    [Collection("Host")]
     public class DataTreeTests {
         [Fact]
         public void PathsReachNestedNodesAndMissingOnesGiveDefaults() {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Xunit;
 
 namespace Tests {
-    [Collection("Host")]
     public class TextLabelTests {
         // Font size 10 and no spacing: each character is 6 px wide, lines 10 px high.
         static TextLabel Label(string text, int maxWidth) {
