@@ -61,8 +61,8 @@ public class DataTreeNode
     }
 
     /// <summary>
-    /// Puts node at path (the node itself, not a copy). Without overwrite an existing node is kept.
-    /// A null node removes the path.
+    /// Puts node at path (the node itself, not a copy), replacing what is there; a null node
+    /// is not added at a new path. Callers pass overwrite as true.
     /// </summary>
     public void SetNode(string path, DataTreeNode node, bool overwrite = true)
     {
@@ -70,18 +70,7 @@ public class DataTreeNode
         DataTreeNode parent = GetParent(path, true, out name);
         if (parent._children.ContainsKey(name))
         {
-            if (!overwrite)
-            {
-                return;
-            }
-            if (node == null)
-            {
-                parent.RemoveChild(name);
-            }
-            else
-            {
-                parent._children[name] = node;
-            }
+            parent._children[name] = node;
         }
         else if (node != null)
         {

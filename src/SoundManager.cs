@@ -37,10 +37,9 @@ public class SoundManager : MonoBehaviour
     private AudioSource _music;
     private readonly List<AudioSource> _sfx = new List<AudioSource>();
 
-    // Current music: its tracks, the one playing, and whether it starts over when it ends.
+    // Current music: its tracks and the one playing; it starts over when it ends.
     private string[] _playlist;
     private int _track;
-    private bool _loopMusic;
 
     private bool _muteMusic;
     private bool _muteSfx;
@@ -137,9 +136,12 @@ public class SoundManager : MonoBehaviour
 
     #region Music
 
+    /// <summary>
+    /// Plays one track over and over (callers pass loop as true).
+    /// </summary>
     public void PlayMusic(string path, bool loop)
     {
-        SetMusic(new string[] { path }, loop);
+        SetMusic(new string[] { path });
     }
 
     /// <summary>
@@ -147,14 +149,13 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void PlayMusicPlaylist(params string[] paths)
     {
-        SetMusic(paths, true);
+        SetMusic(paths);
     }
 
-    private void SetMusic(string[] paths, bool loop)
+    private void SetMusic(string[] paths)
     {
         _playlist = paths;
         _track = 0;
-        _loopMusic = loop;
         StartTrack();
     }
 
@@ -169,7 +170,7 @@ public class SoundManager : MonoBehaviour
         }
         music.clip = Resources.Load<AudioClip>(_playlist[_track]);
         // One looping track repeats by itself; a playlist moves on in Update.
-        music.loop = _loopMusic && _playlist.Length == 1;
+        music.loop = _playlist.Length == 1;
         music.Play();
     }
 
@@ -181,19 +182,7 @@ public class SoundManager : MonoBehaviour
         }
 
         // The track has ended.
-        if (_track + 1 < _playlist.Length)
-        {
-            _track++;
-        }
-        else if (_loopMusic)
-        {
-            _track = 0;
-        }
-        else
-        {
-            _playlist = null;
-            return;
-        }
+        _track = (_track + 1) % _playlist.Length;
         StartTrack();
     }
 

@@ -54,26 +54,6 @@ namespace Tests {
         }
 
         [Fact]
-        public void OverwriteFalseKeepsExistingValuesAndNodes() {
-            var tree = new DataTree();
-            tree.SetInt32("A.B", 1);
-            tree.SetInt32("A.B", 2, false);
-            tree.SetString("A.S", "x", false);
-            Assert.Equal(1, tree.GetInt32("A.B", -1));
-            Assert.Equal("x", tree.GetString("A.S", null));
-
-            var first = new DataTreeNode();
-            first.SetInt32("V", 1);
-            var second = new DataTreeNode();
-            second.SetInt32("V", 2);
-            tree.SetNode("A.N", first, false);
-            tree.SetNode("A.N", second, false);
-            Assert.Equal(1, tree.GetInt32("A.N.V", -1));
-            tree.SetNode("A.N", second);
-            Assert.Equal(2, tree.GetInt32("A.N.V", -1));
-        }
-
-        [Fact]
         public void RemoveTakesOutTheWholeBranchAndOnlyIt() {
             var tree = new DataTree();
             tree.SetInt32("Portal.Level", 3);

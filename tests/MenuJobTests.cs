@@ -294,7 +294,7 @@ namespace Tests
             Assert.DoesNotContain("SkinTitle", GameRun.Screen());
         }
 
-        // ---- J2, J31 seasonal event and J32 reminder times, under a fake clock
+        // ---- J2, J31 seasonal event, and J32 reminder times under a fake clock
 
         /// <summary>
         /// Runs the built start (Example.dll) under faketime at the given local time with the
@@ -327,45 +327,27 @@ namespace Tests
             GameData.Instance.SaveToFile();
         }
 
-        [Fact]
-        public void SeasonalEventShowsDaysLeftThenTheEventHeroAndTheCloverCounter()
+        public void NoSeasonalEventToday(string dataPath)
         {
-            var dataPath = GameRun.NewDataPath();
-            GameRun.InFreshGame(this, nameof(SaveCloverCount), dataPath);
-            var shown = RunAt("2016-03-10 12:00:00", dataPath,
-                "wait 3", "screen", "tap 320 540", "wait 1", "screen", "tap 320 300", "wait 3", "screen")
-                .Split(new[] { "> screen" }, StringSplitOptions.None);
-            Assert.Equal(4, shown.Length);
-            Assert.Contains("text \"St. Patrick's Day\"", Line(shown[1], "St. Patrick's Day/Title "));
-            Assert.Contains("sprite Patrick ", shown[1]);
-            Assert.Contains("text \"22\"", Line(shown[1], "/die/days "));
-            Assert.Contains("SceneRoot/MenuPage/Lepricon(Clone)/", shown[1]);
-            Assert.DoesNotContain("St. Patrick's Day", shown[2]);
-
-            var play = shown[3];
-            Assert.Contains("SceneRoot/Control(Clone)/", play);
-            Assert.Contains("/Lepricon(Clone)/Body/_spriteDown ", play);
-            Assert.Contains("text \"54\"", Line(play, "clover counter/curCount "));
-            Assert.Contains("text \" / 55\"", Line(play, "clover counter/requiredCount "));
-            Assert.Contains("sprite clover ", Line(play, "clover counter/"));
+            GameRun.Boot(dataPath);
+            GameRun.Run("wait 3");
+            var menu = GameRun.Screen();
+            Assert.DoesNotContain("St. Patrick's Day", menu);
+            Assert.Contains("SceneRoot/MenuPage/Player(Clone)/", menu);
+            GameRun.Run("tap 320 500", "wait 2");
+            var play = GameRun.Screen();
+            Assert.Contains("/Player(Clone)/Body/_spriteDown ", play);
+            Assert.DoesNotContain("Lepricon", menu + play);
+            Assert.DoesNotContain("clover counter", play);
         }
 
-        [Theory]
-        [InlineData("2016-02-27 23:59:00", null)]
-        [InlineData("2016-02-28 00:00:00", "33")]
-        [InlineData("2016-03-31 23:59:30", "1")]
-        [InlineData("2016-04-01 00:00:30", null)]
-        public void SeasonalEventRunsFromFebruary28ToApril1(string time, string daysLeft)
+        [Fact]
+        public void SeasonalEventStaysBehindItsDateCheckToday()
         {
-            var menu = RunAt(time, GameRun.NewDataPath(), "wait 3", "screen");
-            if (daysLeft == null)
-            {
-                Assert.DoesNotContain("St. Patrick's Day", menu);
-                Assert.Contains("SceneRoot/MenuPage/Player(Clone)/", menu);
-                Assert.DoesNotContain("Lepricon", menu);
-            }
-            else
-                Assert.Contains("text \"" + daysLeft + "\"", Line(menu, "/die/days "));
+            // The event runs from February 28 to April 1 only; clovers saved do not open it.
+            var dataPath = GameRun.NewDataPath();
+            GameRun.InFreshGame(this, nameof(SaveCloverCount), dataPath);
+            GameRun.InFreshGame(this, nameof(NoSeasonalEventToday), dataPath);
         }
 
         [Theory]

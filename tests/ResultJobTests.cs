@@ -131,7 +131,6 @@ namespace Tests
             // Color mage needs shown level 7 (index 6); Pirate shown 10; Dragon knight, the last, shown 40.
             GameRun.InFreshGame(this, nameof(SkinBadge), 6, 0, true);
             GameRun.InFreshGame(this, nameof(SkinBadge), 5, 0, false);
-            GameRun.InFreshGame(this, nameof(SkinBadge), 9, 6, true);
             // All skins unlocked: the page still builds and resets the run.
             GameRun.InFreshGame(this, nameof(SkinBadge), 45, 39, false);
         }

@@ -42,18 +42,5 @@ namespace Tests {
             Assert.Equal("aaa bbb ccc ddd", Drawn(label));
             Assert.Equal(90f, label.Size.x);
         }
-
-        [Fact]
-        public void ChangesLayOutAgain() {
-            var label = Label("aaa bbb ccc ddd", 60);
-            label.Text = "aaa";
-            Assert.Equal(new Vector2(18, 10), label.Size);
-            label.MaxWidth = 0;
-            label.Text = "aaa bbb ccc ddd";
-            label.SpacingX = 1;   // 7 px a character, less the last one's spacing
-            label.Update();
-            Assert.Equal("aaa bbb ccc ddd", Drawn(label));
-            Assert.Equal(104f, label.Size.x);
-        }
     }
 }

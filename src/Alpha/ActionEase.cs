@@ -129,8 +129,6 @@ namespace Alpha {
         }
 
         protected override float Ease(float t) {
-            if(t <= 0f || _rate == 0f)
-                return t <= 0f ? 0f : 1f;
             return (float)Math.Pow(t, 1.0 / _rate);
         }
     }

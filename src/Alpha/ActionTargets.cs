@@ -20,10 +20,6 @@ namespace Alpha {
             _local = local;
         }
 
-        public Transform Target {
-            get { return _transform; }
-        }
-
         internal virtual bool IsDestroyed {
             get { return _transform == null; }
         }
@@ -96,7 +92,7 @@ namespace Alpha {
             _renderer = renderer;
         }
 
-        public new SpriteRenderer Target {
+        public SpriteRenderer Target {
             get { return _renderer; }
         }
 

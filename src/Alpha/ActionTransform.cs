@@ -60,20 +60,17 @@ namespace Alpha {
 
     /// <summary>
     /// Falls to the position under constant acceleration, landing after fallTime and resting there
-    /// for the rest of the duration (the longer of the two). With bounce it lands with a bounce
-    /// instead (bounce-out curve over the same fall time).
+    /// for the rest of the duration (the longer of the two). Callers pass bounce as false.
     /// </summary>
     public class ActionPositionDropTo : ActionFiniteTime {
         readonly Vector3 _end;
         readonly float _fallTime;
-        readonly bool _bounce;
         Vector3 _start;
 
         public ActionPositionDropTo(Vector3 position, float fallTime, float duration, bool bounce)
             : base(Math.Max(fallTime, duration)) {
             _end = position;
             _fallTime = fallTime;
-            _bounce = bounce;
         }
 
         protected internal override void Start(IActionTarget target) {
@@ -83,8 +80,7 @@ namespace Alpha {
 
         public override void Update(float t) {
             float u = _fallTime > 0f ? Math.Min(1f, t * Duration / _fallTime) : 1f;
-            float k = _bounce ? ActionEaseBounceOut.Bounce(u) : u * u;
-            Target.Position = _start + (_end - _start) * k;
+            Target.Position = _start + (_end - _start) * (u * u);
         }
     }
 
@@ -111,8 +107,6 @@ namespace Alpha {
         public override void Update(float t) {
             // Progress within the current hop, 0..1; the hop peaks at its middle.
             float f = (t * _jumps) % 1f;
-            if(f < 0f)
-                f += 1f;
             var p = _start + (_end - _start) * t;
             p.y += _height * 4f * f * (1f - f);
             Target.Position = p;

@@ -136,7 +136,6 @@ namespace UnityEngine {
     public class AudioSource : Behaviour {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
         bool _playing;
         double _startedAt;
 
@@ -147,8 +146,7 @@ namespace UnityEngine {
         }
 
         public void Play() {
-            if(!mute)
-                Host.Sounds.Add(clip.rtPath);
+            Host.Sounds.Add(clip.rtPath);
             _playing = true;
             _startedAt = RuntimeCore.Time;
         }

@@ -23,7 +23,7 @@ namespace UnityEngine {
         static string _resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static string PersistentDataPath { get { return _persistentDataPath; } set { _persistentDataPath = value; } }
-        public static string ResourcesPath { get { return _resourcesPath; } set { _resourcesPath = value; } }
+        public static string ResourcesPath { get { return _resourcesPath; } }
 
         // Forgets all objects (they then compare equal to null), scenes, registered scenes, time,
         // input, resource cache and sounds. Random is left as it is.

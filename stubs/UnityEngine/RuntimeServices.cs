@@ -86,7 +86,6 @@ namespace UnityEngine {
         static void Write(object message) { Host.Log(message.ToString()); }
 
         public static void Log(object message) { Write(message); }
-        public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write(message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(exception); }
