@@ -28,7 +28,12 @@ public static class Start {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/SceneController"));
             new GameObject("SceneRoot").AddComponent<MainMenuController>();
         });
-        Host.RegisterScene("Gameplay", () => new GameObject("SceneRoot").AddComponent<GamePlay>());
+        // The Gameplay scene's root sits at the screen's centre x.
+        Host.RegisterScene("Gameplay", () => {
+            var root = new GameObject("SceneRoot");
+            root.transform.position = new Vector3(320f, 0f, 0f);
+            root.AddComponent<GamePlay>();
+        });
         Host.RegisterScene("Result", () => new GameObject("SceneRoot").AddComponent<ResultController>());
         Host.LoadScene("Menu");
     }

@@ -169,7 +169,7 @@ public class GamePlay : ActionWrapper
         BoosterLoverBar = _boosterBarObject.AddComponent<BoosterBar>();
         BoosterLoverBar.Load(GameData.Instance.Boosters());
         BoosterLoverBar.transform.parent = transform;
-        BoosterLoverBar.Position = new Vector3(srect.center.x - Position.x, 0.0F, -30.1F);
+        BoosterLoverBar.Position = new Vector3(0.0F, 0.0F, -30.1F);
         // The bundle flag is cleared before the bundle, two lives and two swords are granted, so
         // they are applied only once.
         if (GameData.Instance.BoosterBandleBoughted)
@@ -444,7 +444,7 @@ public class GamePlay : ActionWrapper
         GameObject _boosterObject = new GameObject("BoosterPanel");
         BoosterUpperPanel = _boosterObject.AddComponent<BoosterPanel>();
         BoosterUpperPanel.transform.parent = transform;
-        BoosterUpperPanel.Position = new Vector3(srect.center.x - Position.x, srect.yMax - (Position.y + 150), -30.1F);
+        BoosterUpperPanel.Position = new Vector3(0, srect.yMax - (Position.y + 150), -30.1F);
 
         // The add-on counter sits at the coin icon's x plus 10, level with the upper booster
         // panel.

@@ -66,7 +66,7 @@ namespace Tests
             GameRun.Run($"tap {x} 137", FormattableString.Invariant($"wait {wait}"));
         }
 
-        static void TapBar() => GameRun.Run("tap 320 0");
+        static void TapBar() => GameRun.Run("tap 330 10");   // off the icon's centre (320,0)
 
         static Level Lv => GamePlay.Instance.Level;
         static Player Hero => GamePlay.Instance.Player;

@@ -113,7 +113,7 @@ namespace Tests
             }
             Assert.InRange(turned, 5f, 25f);
 
-            GameRun.Run("wait 2", "tap 35 40", "wait 1");
+            GameRun.Run("wait 2", "tap 50 52", "wait 1");   // off the icon's centre (35,40)
             var dialog = GameRun.Screen();
             Assert.Contains("text \"x3\"", dialog);
             Assert.Contains("text \"BOMB\"", dialog);

@@ -59,12 +59,18 @@ namespace UnityEngine {
             return point.x >= cx - hw && point.x <= cx + hw && point.y >= cy - hh && point.y <= cy + hh;
         }
 
-        // As Unity on AddComponent: the box fits the bounds of the object's mesh renderer, if any.
+        // As Unity on AddComponent: the box fits the bounds of the object's renderer, if any: a tk2d
+        // sprite's (in Unity, the mesh tk2d builds) or a mesh renderer's mesh.
         internal void FitRenderer() {
+            var sprite = GetComponent<tk2dBaseSprite>();
             var f = GetComponent<MeshFilter>();
-            if(f == null || f.rtMesh == null || GetComponent<Renderer>() == null)
+            Bounds b;
+            if(sprite != null)
+                b = sprite.GetBounds();
+            else if(f != null && f.rtMesh != null && GetComponent<Renderer>() != null)
+                b = f.rtMesh.bounds;
+            else
                 return;
-            var b = f.rtMesh.bounds;
             size = new Vector2(b.size.x, b.size.y);
             offset = new Vector2(b.center.x, b.center.y);
         }
