@@ -23,6 +23,10 @@ public static class Start {
         Host.Reset();
         Directory.CreateDirectory(dataPath);
         Host.PersistentDataPath = dataPath;
+        // Web requests go to this machine: GAME_WEB_SERVER (host:port) when set.
+        var server = Environment.GetEnvironmentVariable("GAME_WEB_SERVER");
+        if(!string.IsNullOrEmpty(server))
+            Host.WebServer = server;
         // Menu holds the SceneController object, which must exist before MainMenuController wakes.
         Host.RegisterScene("Menu", () => {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/SceneController"));

@@ -1,51 +1,75 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
-using UnityEngine;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 namespace Tests {
+    // ---- J34 remote configuration, against the server stand-in (stubs/config_server.py)
     public class AppConfiguratorTests {
-        const string Saved = "{\"AdMediator\":{\"from\":\"saved\"}}";
+        const string Served = "{\"AdMediator\":{\"from\":\"server\"}}";
 
-        // Writes a string the way the game's AppConfigurator stores its config.
-        class TextFile : ISerializable {
-            public string Json;
-            public void Serialize(BinaryWriter writer) { writer.Write(Json); }
-            public void Deserialize(BinaryReader reader) { Json = reader.ReadString(); }
+        static string ConfigInUse() {
+            return AppConfigurator.Instance.Config.ToJson().ToJsonString();
         }
 
-        static AppConfigurator Start(string savedJson, List<string> log) {
-            Host.Reset();
-            Host.Log = log.Add;
-            Host.PersistentDataPath = GameRun.NewDataPath();
-            if (savedJson != null)
-                Storage.Save(new TextFile { Json = savedJson }, "appconfig");
-            var conf = new GameObject("AppConfigurator").AddComponent<AppConfigurator>();
-            conf.Load();
-            return conf;
+        // Runs frames until the condition holds (30 s at most).
+        static void Until(Func<bool> condition) {
+            var until = DateTime.Now.AddSeconds(30);
+            while (!condition() && DateTime.Now < until)
+                GameRun.Run("wait 0.1");
+            Assert.True(condition());
+        }
+
+        public void DownloadAndSave(string dataPath) {
+            GameRun.Boot(dataPath);
+            Assert.DoesNotContain("server", ConfigInUse());
+            Until(() => File.Exists(Path.Combine(dataPath, "appconfig.dat")));
+            Assert.Contains("server", ConfigInUse());
+        }
+
+        public void LoadTheSavedOneAndKeepItWhenTheDownloadFails(string dataPath) {
+            GameRun.Boot(dataPath);
+            Assert.Contains("server", ConfigInUse());
+            Until(() => GameRun.Log.Exists(l => l.Contains("config download failed")));
+            Assert.Contains("server", ConfigInUse());
         }
 
         [Fact]
-        public void LoadPrefersTheSavedConfigToTheBundledOne() {
-            var log = new List<string>();
-            Assert.DoesNotContain("saved", Start(null, log).Config.ToJson().ToJsonString());
-            Assert.Contains("saved", Start(Saved, log).Config.ToJson().ToJsonString());
+        public void StartDownloadsTheConfigSavesItAndTheNextStartLoadsIt() {
+            var dataPath = GameRun.NewDataPath();
+            var served = Path.Combine(dataPath, "served.json");
+            File.WriteAllText(served, Served);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("GAME_WEB_SERVER", "127.0.0.1:" + port);
+            var server = Process.Start("python3", new[] { Path.Combine(AppContext.BaseDirectory, "config_server.py"), served, port.ToString() });
+            try {
+                Assert.True(SpinWait.SpinUntil(() => Listening(port), 10000), "the server stand-in did not start");
+                GameRun.InFreshGame(this, nameof(DownloadAndSave), dataPath);
+                server.Kill();
+                server.WaitForExit();
+                GameRun.InFreshGame(this, nameof(LoadTheSavedOneAndKeepItWhenTheDownloadFails), dataPath);
+            }
+            finally {
+                if (!server.HasExited)
+                    server.Kill();
+                Environment.SetEnvironmentVariable("GAME_WEB_SERVER", null);
+            }
         }
 
-        [Fact]
-        public void FailedDownloadKeepsTheLoadedConfig() {
-            var log = new List<string>();
-            var conf = Start(Saved, log);
-            // No network here: the download fails; frames run until it says so (30 s at most).
-            var until = DateTime.Now.AddSeconds(35);
-            while (!log.Exists(l => l.Contains("download failed")) && DateTime.Now < until)
-                Host.Frame();
-            Assert.Contains(log, l => l.Contains("download failed"));
-            Assert.Contains("saved", conf.Config.ToJson().ToJsonString());
-            var file = new TextFile();
-            Assert.True(Storage.Load(file, "appconfig"));
-            Assert.Equal(Saved, file.Json);
+        static bool Listening(int port) {
+            try {
+                using (new TcpClient("127.0.0.1", port))
+                    return true;
+            }
+            catch (SocketException) {
+                return false;
+            }
         }
     }
 }

@@ -39,7 +39,7 @@ namespace UnityEngine {
         public bool isDone { get { return rtDone; } }
     }
 
-    // HTTP GET; a failed request sets error.
+    // HTTP GET to Host.WebServer with the URL's path and query; a failed request sets error.
     public class WWW {
         static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -49,7 +49,7 @@ namespace UnityEngine {
         string _error;
 
         public WWW(string url) {
-            _url = url;
+            _url = "http://" + Host.WebServer + new Uri(url).PathAndQuery;
             Task.Run(() => Get());
         }
 

@@ -25,6 +25,9 @@ namespace UnityEngine {
         public static string PersistentDataPath { get { return _persistentDataPath; } set { _persistentDataPath = value; } }
         public static string ResourcesPath { get { return _resourcesPath; } }
 
+        // The host:port on this machine that WWW sends every request to, keeping the URL's path.
+        public static string WebServer = "127.0.0.1:8765";
+
         // Forgets all objects (they then compare equal to null), scenes, registered scenes, time,
         // input, resource cache and sounds. Random is left as it is.
         public static void Reset() {
