@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Jobs of the start and the menus (issue 7): J1-J9, J2/J31 under a fake clock, J32.</summary>
+    /// <summary>Jobs of the start and the menus (issue 7): J1-J9, J2/J31 behind their date check, J32 (reminder times under a fake clock, outside the event).</summary>
     public class MenuJobTests
     {
         const string MedalsButton = "tap 256 1036", SkinsButton = "tap 384 1036", OptionsButton = "tap 512 1036";
@@ -294,7 +294,7 @@ namespace Tests
             Assert.DoesNotContain("SkinTitle", GameRun.Screen());
         }
 
-        // ---- J2, J31 seasonal event, and J32 reminder times under a fake clock
+        // ---- J2, J31 seasonal event, and J32 reminder times under a fake clock (outside the event)
 
         /// <summary>
         /// Runs the built start (Example.dll) under faketime at the given local time with the
@@ -351,8 +351,8 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("2016-03-10 17:59:30", "2016-03-10 18:00")]
-        [InlineData("2016-03-10 18:00:00", "2016-03-11 18:00")]
+        [InlineData("2016-05-10 17:59:30", "2016-05-10 18:00")]
+        [InlineData("2016-05-10 18:00:00", "2016-05-11 18:00")]
         public void ReminderIsForTheNextSixPm(string time, string remindAt)
         {
             var log = RunAt(time, GameRun.NewDataPath(), "wait 1", "pause");
