@@ -10,12 +10,8 @@ port = int(sys.argv[2]) if len(sys.argv) > 2 else 8765
 
 class Handler(http.server.BaseHTTPRequestHandler):
     def do_GET(self):
-        try:
-            with open(config_file, "rb") as f:
-                body = f.read()
-        except OSError:
-            self.send_error(404)
-            return
+        with open(config_file, "rb") as f:
+            body = f.read()
         self.send_response(200)
         self.send_header("Content-Type", "application/json")
         self.send_header("Content-Length", str(len(body)))

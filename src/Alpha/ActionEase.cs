@@ -82,7 +82,7 @@ namespace Alpha {
         }
 
         // Falls to 1 and bounces three times, each bounce lower.
-        internal static float Bounce(float t) {
+        static float Bounce(float t) {
             if(t <= 0f)
                 return 0f;
             if(t >= 1f)
