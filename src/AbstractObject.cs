@@ -297,9 +297,9 @@ public abstract class MovingObject : AbstractObject
             case Direction.Right:
                 return Direction.Up;
             case Direction.Up:
-                return Direction.Right;
-            case Direction.Down:
                 return Direction.Left;
+            case Direction.Down:
+                return Direction.Right;
             case Direction.UpRight:
                 return Direction.UpLeft;
             case Direction.UpLeft:
@@ -324,9 +324,9 @@ public abstract class MovingObject : AbstractObject
             case Direction.Right:
                 return Direction.Down;
             case Direction.Up:
-                return Direction.Left;
-            case Direction.Down:
                 return Direction.Right;
+            case Direction.Down:
+                return Direction.Left;
             case Direction.UpRight:
                 return Direction.DownRight;
             case Direction.UpLeft:

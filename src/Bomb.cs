@@ -84,8 +84,8 @@ public class Bomb : PutableBooster
                 StartTimer();
             }
 		}
-		_burnTime += Time.deltaTime;
-		if (_burnTime > .3f)
+		_burnTime += _timeUnit;
+		if (_burnTime > 2.7f)
 		{
 			isExploding = true;
 		}

@@ -57,6 +57,7 @@ public class CarrouselListBox : CarrouselMenu
 	
 	protected override float CorrectDelta (float delta)
 	{
+		if(_positions.Count == 0) return delta;
 		float offset = Mathf.Floor(((Orientation == CarrouselMenu.ScrollOrientation.Vertical)? ColliderSize.y : ColliderSize.x) * 0.5f / DistanceStep) * DistanceStep - DistanceStep * 0.3f;
 		
 		float t = _positions[_positions.Count-1] + delta;

@@ -287,8 +287,8 @@ public class CarrouselMenu : KGUI
 	protected virtual void SetPositions()
 	{
 		if(_selectedIndex < 0 || _selectedIndex >= _childs.Count) _selectedIndex = 0;
-		_min = 0;
-		_max = _positions.Count-1;
+		_min = Orientation == ScrollOrientation.Horizontal ? 0 : _positions.Count-1;
+		_max = Orientation == ScrollOrientation.Horizontal ? _positions.Count-1 : 0;
 		
 		for(int i = 0, index = -_selectedIndex; i < _positions.Count; i++, index = i-_selectedIndex)
 		{

@@ -159,7 +159,8 @@ public class CharacterBody : ActionWrapper
             }
             if (SpriteUp)
             {
-                SpriteUp.color = value;
+                if (SpriteUp.color.a != 0)
+                    SpriteUp.color = value;
             }
             if (SpriteLeft)
             {

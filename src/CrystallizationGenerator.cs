@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using Alpha;
 
 public class CrystallizationGenerator
@@ -71,6 +72,7 @@ public class CrystallizationGenerator
 		ColorHelper.GetTilesColors(out TargetColor, out BaseColor);
 		isStore = false;
 		isPassed = false;
+		teleports = null;
 
 		if (layerNumber == 0)
 		{
@@ -303,7 +305,9 @@ public class CrystallizationGenerator
 			{
 				tile = _visiblePossibleTiles[UnityEngine.Random.Range(0, _visiblePossibleTiles.Count)];
 				_visiblePossibleTiles.Remove(tile);
+				_freeTiles.Add(tile);
 				_tiles[tile.Key, tile.Value] = AbstractTile.TileType.Base;
+				count++;
 				ProcessTile(tile.Key, tile.Value, queue, ref count);
 			}
 		}
@@ -866,8 +870,8 @@ public class CrystallizationGenerator
 		DataTree d = new DataTree();
 		d.SetInt32("RowCount", RowCount, true);
 		d.SetInt32("ColCount", ColCount, true);
-		d.SetString("TargetColor", TargetColor.r + " " + TargetColor.g + " " + TargetColor.b + " " + TargetColor.a, true);
-		d.SetString("BaseColor", BaseColor.r + " " + BaseColor.g + " " + BaseColor.b + " " + BaseColor.a, true);
+		d.SetString("TargetColor", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", TargetColor.r, TargetColor.g, TargetColor.b, TargetColor.a), true);
+		d.SetString("BaseColor", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", BaseColor.r, BaseColor.g, BaseColor.b, BaseColor.a), true);
 		d.SetBoolean("Passed", isPassed, true);
 		d.SetBoolean("IsStore", isStore, true);
 
@@ -910,6 +914,7 @@ public class CrystallizationGenerator
 	public DataTree GenerateStore(bool IsResurrection = false)
 	{
 		isStore = true;
+		teleports = null;
 		RowCount = 3;
 		ColCount = 5;
 

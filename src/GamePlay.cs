@@ -461,7 +461,7 @@ public class GamePlay : ActionWrapper
         _warningText.FontPath = "Fonts/MACHIN-3";
         _warningText.Color = Color.white;
         _warningText.FontSize = 45;
-        _warningText.MaxWidth = Help.ScreenSize.y - 20;
+        _warningText.MaxWidth = Help.ScreenSize.x - 20;
         _warningText.Load();
         _warningText.Position = new Vector3(srect.width / 2, -20 * Margin, -20);
         _warningText.Color = Palette.Transparent;

@@ -106,8 +106,8 @@ public class KText : KGUI
         }
         Label = gameObject.AddComponent<TextLabel>();
         Label.Font = Resources.Load<Font>(FontPath);
-		if(FontPath == "Fonts/MACHIN-3")
-			Label.SpacingY = 5;
+		if(FontPath == "Fonts/MACHIN-3" && _spasingY == 0)
+			_spasingY = 5;
         Label.FontSize = FontSize;
         Label.Text = Text;
         Label.Color = _color;

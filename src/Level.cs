@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Alpha;
 
@@ -91,8 +92,8 @@ public class Level : ActionWrapper
         DataTree newData = new DataTree();
         newData.SetInt32("RowCount", RowCount);
         newData.SetInt32("ColCount", ColCount);
-        newData.SetString("TargetColor", TargetColor.r + " " + TargetColor.g + " " + TargetColor.b + " " + TargetColor.a);
-        newData.SetString("BaseColor", BaseColor.r + " " + BaseColor.g + " " + BaseColor.b + " " + BaseColor.a);
+        newData.SetString("TargetColor", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", TargetColor.r, TargetColor.g, TargetColor.b, TargetColor.a));
+        newData.SetString("BaseColor", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", BaseColor.r, BaseColor.g, BaseColor.b, BaseColor.a));
         newData.SetBoolean("Passed", isPassed);
         newData.SetBoolean("IsStore", isStore);
 
@@ -138,13 +139,13 @@ public class Level : ActionWrapper
         isStore = _data.GetBoolean("IsStore", isStore);
 
         Color rndTileColor = ColorHelper.GetRandomTileColor();
-        string tempColorStr = _data.GetString("TargetColor", (rndTileColor.r).ToString() + " " + (rndTileColor.g).ToString() + " " + (rndTileColor.b).ToString() + " " + (rndTileColor.a).ToString());
+        string tempColorStr = _data.GetString("TargetColor", (rndTileColor.r).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.g).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.b).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.a).ToString(CultureInfo.InvariantCulture));
         string[] tempColor = tempColorStr.Split(' ');
-        TargetColor = new Color(float.Parse(tempColor[0]), float.Parse(tempColor[1]), float.Parse(tempColor[2]), float.Parse(tempColor[3]));
+        TargetColor = new Color(float.Parse(tempColor[0], CultureInfo.InvariantCulture), float.Parse(tempColor[1], CultureInfo.InvariantCulture), float.Parse(tempColor[2], CultureInfo.InvariantCulture), float.Parse(tempColor[3], CultureInfo.InvariantCulture));
         rndTileColor = ColorHelper.GetRandomTileColor();
-        tempColorStr = _data.GetString("BaseColor", (rndTileColor.r).ToString() + " " + (rndTileColor.g).ToString() + " " + (rndTileColor.b).ToString() + " " + (rndTileColor.a).ToString());
+        tempColorStr = _data.GetString("BaseColor", (rndTileColor.r).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.g).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.b).ToString(CultureInfo.InvariantCulture) + " " + (rndTileColor.a).ToString(CultureInfo.InvariantCulture));
         tempColor = tempColorStr.Split(' ');
-        BaseColor = new Color(float.Parse(tempColor[0]), float.Parse(tempColor[1]), float.Parse(tempColor[2]), float.Parse(tempColor[3]));
+        BaseColor = new Color(float.Parse(tempColor[0], CultureInfo.InvariantCulture), float.Parse(tempColor[1], CultureInfo.InvariantCulture), float.Parse(tempColor[2], CultureInfo.InvariantCulture), float.Parse(tempColor[3], CultureInfo.InvariantCulture));
 
         DataTreeNode cells = _data.GetNode("Cells", false);
 

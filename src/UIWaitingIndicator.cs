@@ -174,5 +174,6 @@ public class UIWaitingIndicator : UnityObject
                 _dots[i].StopAllActions();
             }
         }
+        Destroy(_dotSprite);
     }
 }

@@ -17,6 +17,10 @@ public class VideoOfferButton : GameOffer
     public static VideoOfferButton Create(Vector2 size, InAppOfferFlags flags = InAppOfferFlags.Autoload)
     {
         var offer = new GameObject("VideoOfferButton").AddComponent<VideoOfferButton>();
+        if (size != Vector2.zero)
+        {
+            offer.Button.Size = size;
+        }
         offer.Load();
 
         return offer;

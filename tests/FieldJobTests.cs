@@ -176,7 +176,7 @@ namespace Tests
             TapBar();
             Assert.Equal(1, BarCount());
             TapBar();
-            Assert.True(Shows("text \"Already trying to put booster\""));
+            Assert.Contains("text \"Already trying to put\nbooster\"", GameRun.Screen());   // wrapped to the screen's width
             Assert.Equal(1, BarCount());
             Assert.False(Trap.CanBePutOn(0, 0));
         }
@@ -329,6 +329,8 @@ namespace Tests
             Assert.Equal(2, Data.Lifes);
             Assert.True(Until(() => Data.Lifes == 1, 3));
             Assert.Contains("Audio/Sfx/spikes_show", Host.Sounds);
+            GameRun.Run("wait 0.5");   // the hurt flash shows only the side the hero faces
+            Assert.True(Shows("Body/_spriteUp ", "(1,1,1,0)"));
         }
 
         [Fact]

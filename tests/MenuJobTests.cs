@@ -71,6 +71,16 @@ namespace Tests
             GameRun.InFreshGame(this, nameof(SecondStart), dataPath);
         }
 
+        [Fact]
+        public void AControllerMadeOnFirstUseStartsTheAppOnce()
+        {
+            if (GameRun.Elsewhere(this)) return;
+            Host.Reset();
+            Host.PersistentDataPath = GameRun.NewDataPath();
+            // A second start of the app would add the level leaderboard again, which throws.
+            Assert.NotNull(Alpha.SceneController.Instance);
+        }
+
         // ---- J3 run from the main page
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -159,6 +160,9 @@ namespace Tests
                     Assert.All(objs.Where(o => o == Obj.Bot || o == Obj.PainterBot || o == Obj.DiagonalBot), o => Assert.Contains(o, band.Kinds));
                     Assert.True(hazards >= (band.Level < 2 ? 1 : 2), "hazards on level " + band.Level);
                 }
+            // Teleports belong to the layer of islands that they join, not to the store after it.
+            while (gen.Generate(13).GetNode("Teleports") == null) { }
+            Assert.Null(gen.GenerateStore().GetNode("Teleports"));
         }
 
         // J11: a swipe below the top panel or a tap on an arrow moves the hero one tile and repaints it.
@@ -347,12 +351,20 @@ namespace Tests
             GameRun.InFreshGame(this, nameof(PlayThenQuit), dataPath);
             Assert.True(File.Exists(Path.Combine(dataPath, "sessionData.dat")));
             Assert.True(File.Exists(Path.Combine(dataPath, "playersData.dat")));
-            GameRun.InFreshGame(this, nameof(StartAgain), dataPath);
+            // The next start runs where a comma separates decimals.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ".";
+            try { GameRun.InFreshGame(this, nameof(StartAgain), dataPath); }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         public void PlayThenQuit(string dataPath)
         {
-            StartAt(Layout("BBB", "BBB", "BBB"), 2, 1, 1, dataPath);
+            var level = Layout("BBB", "BBB", "BBB");
+            level.SetString("BaseColor", "0 0 0.5 1");
+            StartAt(level, 2, 1, 1, dataPath);
             GameRun.Run(Right, "wait 0.5");
             Data.Coins = 7;
             Data.Lifes = 4;
@@ -375,6 +387,8 @@ namespace Tests
             Assert.Equal(3, Layer.RowCount);
             Assert.Equal("2,2", Cell());
             Assert.Equal(new[] { Tile.Target, Tile.Target, Tile.Base }, new[] { Layer.Tiles[1, 1].Type, Layer.Tiles[2, 2].Type, Layer.Tiles[0, 0].Type });
+            Assert.Equal(new Color(0, 0, 0.5f, 1), Layer.BaseColor);
+            Assert.Equal("0 0 0.5 1", Layer.Save().GetString("BaseColor", null));
             Assert.Equal("text \"7\" (0.96,0.77,0.07,1)", Shown("SceneRoot/TopPanel/Money/Text"));
             Assert.Equal(4, Data.Lifes);
             Assert.Equal(3, Data.Swords);

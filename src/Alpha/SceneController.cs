@@ -58,7 +58,8 @@ public class SceneController : MonoBehaviour {
                     if(!_isShuttingDown) {
                         var o = Instantiate(Resources.Load<GameObject>("Prefabs/SceneController"));
                         _instance = o.GetComponent<SceneController>();
-                        _instance.Init();
+                        if(!_instance._inited)
+                            _instance.Init();
                     }
             }
             return _instance;
@@ -145,7 +146,7 @@ public class SceneController : MonoBehaviour {
             _instance.Init();
     }
 
-    void OnDestory() {
+    void OnDestroy() {
         if(this == _instance)
             _instance = null;
     }

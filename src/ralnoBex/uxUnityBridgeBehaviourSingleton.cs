@@ -68,7 +68,7 @@ namespace ralnoBex
 
         protected override void Awake()
         {
-            if ( _instance == null )
+            if ( _instance == null || _instance == (T)(object)this )
             {
                 _instance = (T)(object)this;
                 base.Awake();

@@ -331,8 +331,10 @@ namespace UnityEngine {
             var go = obj as GameObject;
             if(go != null)
                 DestroyObject(go);
-            else
+            else if(obj is Component)
                 DestroyComponent((Component)obj);
+            else
+                obj.rtDestroyed = true;
         }
 
         static void DestroyObject(GameObject go) {

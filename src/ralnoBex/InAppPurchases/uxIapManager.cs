@@ -18,7 +18,7 @@ namespace ralnoBex.InAppPurchases
         {
             get
             {
-#if   UNITY_ANDROID
+#if   UNITY_ANDROID && !UNITY_EDITOR
                 uxIapManager instance = uxIapManager.GetInstance<uxIapManager_GP>( bridgeName );
 #elif UNITY_EDITOR || ( UNITY_IOS && !UNITY_ANDROID )
                 uxIapManager instance = uxIapManager.GetInstance<uxIapManager_NA>( bridgeName );
