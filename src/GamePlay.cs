@@ -12,7 +12,7 @@ using Alpha;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using tk2dCore;
+using tk2dRuntime;
 using UnityEngine;
 using ralnoBex;
 

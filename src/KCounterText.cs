@@ -1,4 +1,3 @@
-using LeanTween = LTween.LTween;
 using UnityEngine;
 using System.Collections;
 using System.Globalization;

@@ -1,5 +1,4 @@
 using System;
-using LeanTween = LTween.LTween;
 
 public class KGUI : ActionWrapper
 {

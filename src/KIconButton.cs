@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LeanTween = LTween.LTween;
 
 /// <summary>
 /// Simple button with -> Icon

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using TouchScript.Gestures;
-using LeanTween = LTween.LTween;
 
 public class KMesh : KGUI
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LeanTween = LTween.LTween;
 
 [AddComponentMenu("K HUD/KSimpleButton")]
 public class KSimpleButton : KButton

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LeanTween = LTween.LTween;
 
 [AddComponentMenu("K HUD/KResizableButton")]
 public class KSlicedButton : KSpriteButton

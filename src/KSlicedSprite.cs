@@ -1,6 +1,5 @@
 using UnityEngine;
 using TouchScript.Gestures;
-using LeanTween = LTween.LTween;
 
 public class KSlicedSprite : KSprite
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TouchScript.Gestures;
-using LeanTween = LTween.LTween;
 
 [AddComponentMenu("K HUD/KSprite")]
 public class KSprite : KGUI

@@ -1,4 +1,3 @@
-using LeanTween = LTween.LTween;
 using UnityEngine;
 
 [AddComponentMenu("K HUD/KText")]

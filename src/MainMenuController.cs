@@ -5,7 +5,7 @@
  */
 using Alpha;
 using Alpha.Dialogs;
-using tk2dCore;
+using tk2dRuntime;
 using UnityEngine;
 using ralnoBex;
 using ralnoBex.GameCenter;

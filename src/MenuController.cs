@@ -7,7 +7,7 @@ using Alpha;
 using Alpha.Dialogs;
 
 using System;
-using tk2dCore;
+using tk2dRuntime;
 
 using UnityEngine;
 

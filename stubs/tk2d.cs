@@ -5,11 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
-namespace tk2dCore {
-    // src only imports this namespace; a namespace exists in C# only if something is declared in it.
-    internal static class NamespaceAnchor { }
-}
-
 public class tk2dCameraSettings {
     public float orthographicPixelsPerMeter = 1f;
 }
