@@ -26,17 +26,17 @@ public class GotItPopup : BaseAnimationDialog
 
 	protected void Load(string title, string icon, string text, Color? backColour)
 	{
-		base.gameObject.layer = 8;
+		base.gameObject.layer = Help.UI_LAYER;
 		this.CreateBackground(backColour);
 		this._radialRays = new GameObject("Rays").AddComponent<KSprite>();
 		this._radialRays.transform.parent = base.transform;
-		this._radialRays.gameObject.layer = 8;
+		this._radialRays.gameObject.layer = Help.UI_LAYER;
 		this._radialRays.Load("Atlases/Dialogs Data/Dialogs", "RadialRays");
 		this._radialRays.Position = this._back.Position + new Vector3(0f, 0f, -1f);
 		this._radialRays.RunAction(new ActionRepeatForever(new ActionRotateBy(new Vector3(0f, 0f, -10f), 1f)));
 		this._art = new GameObject("Art").AddComponent<KSprite>();
 		this._art.transform.parent = base.transform;
-		this._art.gameObject.layer = 8;
+		this._art.gameObject.layer = Help.UI_LAYER;
 		this._art.Load("Atlases/Dialogs Data/Dialogs", icon);
 		this._art.Position = this._radialRays.Position + new Vector3(0f, 0f, -0.1f);
 		this._gotItText = new GameObject().AddComponent<KText>();
@@ -46,7 +46,7 @@ public class GotItPopup : BaseAnimationDialog
 		this._gotItText.Text = "YOU GOT IT";
 		this._gotItText.Load();
 		this._gotItText.transform.parent = base.transform;
-		this._gotItText.gameObject.layer = 8;
+		this._gotItText.gameObject.layer = Help.UI_LAYER;
 		this._gotItText.Position = this._art.Position + new Vector3(10f, 230f, -0.1f);
 		this.Title = new GameObject("Title").AddComponent<KText>();
 		this.Title.FontPath = "Fonts/MACHIN-3";
@@ -55,7 +55,7 @@ public class GotItPopup : BaseAnimationDialog
 		this.Title.Text = title;
 		this.Title.Load();
 		this.Title.transform.parent = base.transform;
-		this.Title.gameObject.layer = 8;
+		this.Title.gameObject.layer = Help.UI_LAYER;
 		this.Title.Position = this._art.Position + new Vector3(0f, -200f, -0.1f);
 		this._text = new GameObject("Text").AddComponent<KText>();
 		this._text.FontPath = "Fonts/MACHIN-3";
@@ -65,7 +65,7 @@ public class GotItPopup : BaseAnimationDialog
 		this._text.MaxWidth = SceneController.Instance.tk2dCamera.ScreenExtents.size.x - 20f;
 		this._text.SpacingY = 40;
 		this._text.Load();
-		this._text.gameObject.layer = 8;
+		this._text.gameObject.layer = Help.UI_LAYER;
 		this._text.transform.parent = base.transform;
 		this._text.Position = this.Title.Position + new Vector3(0f, -80f, -0.1f);
 	}
@@ -77,7 +77,7 @@ public class GotItPopup : BaseAnimationDialog
 		this._back = new GameObject("back").AddComponent<KMesh>();
 		this._back.Load(SceneController.Instance.tk2dCamera.ScreenExtents.size, color);
 		this._back.transform.parent = base.transform;
-		this._back.Layer = 8;
+		this._back.Layer = Help.UI_LAYER;
 		this._back.Position = new Vector3(0f, 0f, -10f);
 		this._back.gameObject.AddComponent<BoxCollider2D>();
 		TapGesture tapGesture = this._back.gameObject.AddComponent<TapGesture>();

@@ -435,7 +435,7 @@ public static class Help
         PlayerSkin skin = Skins.Find(x => x.Type == type);
         string prefabPath = skin.PrefabPath;
 
-        if ((int)type == 0 &&
+        if (type == PlayerSkin.SkinType.Default &&
            addon != null)
         {
             prefabPath = addon.PlayerPrefabPath();

@@ -39,7 +39,7 @@ public class InAppOfferButton : InAppOffer
         base.Awake();
 
         _button = gameObject.AddComponent<DialogButton>();
-        _button.Layer = 8;
+        _button.Layer = Help.UI_LAYER;
         _button.Load(string.Empty, DialogButton.Type.Present, "button_blue");
         _button.OnPressed += (sender, args) => {
             if (HasProductInfo)

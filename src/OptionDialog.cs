@@ -7,7 +7,7 @@ using ralnoBex.InAppPurchases;
 
 public class OptionDialog: BaseAnimationDialog {
 
-	public const int TOP_BOTTON_MARGIN = 0 + PurchaseDialog.TOP_BOTTON_MARGIN + 100;
+	public const int TOP_BOTTON_MARGIN = PurchaseDialog.TOP_BOTTON_MARGIN + 100;
 	public const int LEFT_RIGHT_MARGIN = PurchaseDialog.LEFT_RIGHT_MARGIN + 10;
 
 	protected Mesh _back;

@@ -367,7 +367,7 @@ class ResultPage : MenuPage
         var caseMedal = (_maxLevel + 1) / 5;
         if (caseMedal > 0)
         {
-            caseMedal = caseMedal > 9 ? 9 : caseMedal;
+            caseMedal = caseMedal > Help.MEDALS_COUNT ? Help.MEDALS_COUNT : caseMedal;
             Medals.Instance().AddMedal(caseMedal - 1);
 
             var medal = new GameObject("medal").AddComponent<KSprite>();

@@ -44,7 +44,7 @@ public class VideoOfferButton : GameOffer
         base.Awake();
 
         _button = gameObject.AddComponent<DialogButton>();
-        _button.Layer = 8;
+        _button.Layer = Help.UI_LAYER;
         _button.Load("FREE", DialogButton.Type.Video, "button_green");
         _button.OnPressed += (sender, args) => ShowAd();
 
