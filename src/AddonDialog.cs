@@ -26,18 +26,18 @@ public class AddonDialog : BaseAnimationDialog
 
 	protected virtual void Load(string title, string icon, string text, int leftDays, Color? backColour)
 	{
-		base.gameObject.layer = 8;
+		base.gameObject.layer = Help.UI_LAYER;
 		this.CreateBackground(backColour);
-		float num = this._back.bounds.min.x + this._back.bounds.size.x / 2f;
+		float centerX = this._back.bounds.min.x + this._back.bounds.size.x / 2f;
 		this._radialRays = new GameObject("Rays").AddComponent<KSprite>();
 		this._radialRays.transform.parent = base.transform;
-		this._radialRays.gameObject.layer = 8;
+		this._radialRays.gameObject.layer = Help.UI_LAYER;
 		this._radialRays.Load("Atlases/Dialogs Data/Dialogs", "RadialRays");
-		this._radialRays.Position = new Vector3(num, this._back.bounds.max.y - this._radialRays.Size.y / 2f, -1f);
+		this._radialRays.Position = new Vector3(centerX, this._back.bounds.max.y - this._radialRays.Size.y / 2f, -1f);
 		this._radialRays.RunAction(new ActionRepeatForever(new ActionRotateBy(new Vector3(0f, 0f, -10f), 1f)));
 		this._art = new GameObject("Art").AddComponent<KSprite>();
 		this._art.transform.parent = base.transform;
-		this._art.gameObject.layer = 8;
+		this._art.gameObject.layer = Help.UI_LAYER;
 		this._art.Load("Atlases/Dialogs Data/Dialogs", icon);
 		this._art.Position = this._radialRays.Position + new Vector3(0f, 0f, -0.1f);
 		this.Title = new GameObject("Title").AddComponent<KText>();
@@ -47,7 +47,7 @@ public class AddonDialog : BaseAnimationDialog
 		this.Title.Text = title;
 		this.Title.Load();
 		this.Title.transform.parent = base.transform;
-		this.Title.gameObject.layer = 8;
+		this.Title.gameObject.layer = Help.UI_LAYER;
 		this.Title.Position = this._art.Position + new Vector3(0f, -200f, -0.1f);
 		this._text = new GameObject("Text").AddComponent<KText>();
 		this._text.FontPath = "Fonts/MACHIN-3";
@@ -57,12 +57,12 @@ public class AddonDialog : BaseAnimationDialog
 		this._text.MaxWidth = this._back.bounds.size.x - 60f;
 		this._text.Text = text;
 		this._text.Load();
-		this._text.gameObject.layer = 8;
+		this._text.gameObject.layer = Help.UI_LAYER;
 		this._text.transform.parent = base.transform;
 		this._text.Position = this.Title.Position + new Vector3(0f, -70f, -0.1f);
 		this.CloseButton = new GameObject("CloseButton").AddComponent<KSpriteButton>();
 		this.CloseButton.transform.parent = base.transform;
-		this.CloseButton.gameObject.layer = 8;
+		this.CloseButton.gameObject.layer = Help.UI_LAYER;
 		this.CloseButton.SortingOrder = 1;
 		this.CloseButton.CollectionPath = "Atlases/Dialogs Data/Dialogs";
 		this.CloseButton.NormalSpritePath = "CloseButton";
@@ -75,10 +75,10 @@ public class AddonDialog : BaseAnimationDialog
 		};
 		this.ButtonOk = new GameObject("ButtonOk").AddComponent<DialogButton>();
 		this.ButtonOk.transform.parent = base.transform;
-		this.ButtonOk.gameObject.layer = 8;
+		this.ButtonOk.gameObject.layer = Help.UI_LAYER;
 		this.ButtonOk.SortingOrder = 1;
 		this.ButtonOk.Load("OK", DialogButton.Type.Simple, "button_blue", -1);
-		this.ButtonOk.Position = new Vector3(num, this._text.Position.y - 120f, -1f);
+		this.ButtonOk.Position = new Vector3(centerX, this._text.Position.y - TOP_BOTTON_MARGIN, -1f);
 		this.ButtonOk.OnPressed += delegate(object sender, EventArgs args)
 		{
 			this.InvokeClosing(this.DefaultCloseAnswer);
@@ -88,46 +88,46 @@ public class AddonDialog : BaseAnimationDialog
 
 	private void CreateBackground(Color? backColour)
 	{
-		float num = 2.9f;
-		Vector2 vector = new Vector2(Help.ScreenSize.x - 90f, Help.ScreenSize.y - num * 120f);
+		float rows = 2.9f;
+		Vector2 size = new Vector2(Help.ScreenSize.x - 90f, Help.ScreenSize.y - rows * TOP_BOTTON_MARGIN);
 		Color color = (backColour == null) ? Color.white : backColour.Value;
 		RectMesh rectMesh = base.gameObject.AddComponent<RectMesh>();
-		rectMesh.Build(vector, color);
+		rectMesh.Build(size, color);
 		this._back = rectMesh.Mesh;
 	}
 
 	private void CreateLeftDaysDie(int leftDays)
 	{
-		Vector2 vector = new Vector2(190f, 95f);
+		Vector2 size = new Vector2(190f, 95f);
 		RectMesh rectMesh = new GameObject("die").AddComponent<RectMesh>();
 		rectMesh.transform.parent = base.transform;
-		rectMesh.gameObject.layer = 8;
-		rectMesh.Build(vector, new Color(0.482f, 0.945f, 1f));
+		rectMesh.gameObject.layer = Help.UI_LAYER;
+		rectMesh.Build(size, new Color(0.482f, 0.945f, 1f));
 		Mesh mesh = rectMesh.Mesh;
-		rectMesh.transform.localPosition = new Vector3(-this.Size.x / 2f + vector.x / 2.8f, this.Size.y / 2f - vector.y / 3.2f, -1f);
-		KText kText = new GameObject("days").AddComponent<KText>();
-		kText.FontPath = "Fonts/MACHIN-3";
-		kText.FontSize = 65;
-		kText.Color = Color.black;
-		kText.SpacingY = 30;
-		kText.MaxWidth = mesh.bounds.size.x - 10f;
-		kText.Text = leftDays.ToString();
-		kText.Load();
-		kText.gameObject.layer = 8;
-		kText.transform.parent = rectMesh.transform;
-		kText.Position = new Vector3(-vector.x / 2f + kText.Size.x / 1.2f, 0f, -10f);
-		KText kText2 = new GameObject("text").AddComponent<KText>();
-		kText2.FontPath = "Fonts/MACHIN-3";
-		kText2.FontSize = 28;
-		kText2.Color = Color.black;
-		kText2.SpacingX = 1;
-		kText2.SpacingY = 30;
-		kText2.MaxWidth = mesh.bounds.size.x - 10f;
-		kText2.Text = "days \n remain";
-		kText2.Load();
-		kText2.gameObject.layer = 8;
-		kText2.transform.parent = rectMesh.transform;
-		kText2.Position = new Vector3(vector.x / 2f - kText2.Size.x / 1.5f, 0f, -10f);
+		rectMesh.transform.localPosition = new Vector3(-this.Size.x / 2f + size.x / 2.8f, this.Size.y / 2f - size.y / 3.2f, -1f);
+		KText daysText = new GameObject("days").AddComponent<KText>();
+		daysText.FontPath = "Fonts/MACHIN-3";
+		daysText.FontSize = 65;
+		daysText.Color = Color.black;
+		daysText.SpacingY = 30;
+		daysText.MaxWidth = mesh.bounds.size.x - 10f;
+		daysText.Text = leftDays.ToString();
+		daysText.Load();
+		daysText.gameObject.layer = Help.UI_LAYER;
+		daysText.transform.parent = rectMesh.transform;
+		daysText.Position = new Vector3(-size.x / 2f + daysText.Size.x / 1.2f, 0f, -10f);
+		KText remainText = new GameObject("text").AddComponent<KText>();
+		remainText.FontPath = "Fonts/MACHIN-3";
+		remainText.FontSize = 28;
+		remainText.Color = Color.black;
+		remainText.SpacingX = 1;
+		remainText.SpacingY = 30;
+		remainText.MaxWidth = mesh.bounds.size.x - 10f;
+		remainText.Text = "days \n remain";
+		remainText.Load();
+		remainText.gameObject.layer = Help.UI_LAYER;
+		remainText.transform.parent = rectMesh.transform;
+		remainText.Position = new Vector3(size.x / 2f - remainText.Size.x / 1.5f, 0f, -10f);
 	}
 
 	public const int TOP_BOTTON_MARGIN = 120;

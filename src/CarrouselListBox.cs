@@ -49,9 +49,7 @@ public class CarrouselListBox : CarrouselMenu
 			
 			unit.transform.localScale = new Vector3(1, scale, scale);
 			
-			float opasityByScale = (scale);
-			
-			unit.Color = new Color(unit.Color.r, unit.Color.g, unit.Color.b, opasityByScale);
+			unit.Color = new Color(unit.Color.r, unit.Color.g, unit.Color.b, scale);
 		}
 	}
 	

@@ -596,7 +596,7 @@ public class CrystallizationGenerator
 		int _r;
 		// Минимальная длинна пути полета ядра.
 		var _cannonsLength = 3;
-		var asd = new List<KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>>();
+		var candidates = new List<KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>>();
 		foreach (var tile in _freeTiles)
 		{
 			row = tile.Key;
@@ -616,7 +616,7 @@ public class CrystallizationGenerator
 				}
 				if (_r >= _cannonsLength)
 				{
-					asd.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonUp));
+					candidates.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonUp));
 				}
 			}
 			// Если под тайлом пусто, то проверяем есть ли достаточно тайлов для полета ядра вниз.
@@ -633,7 +633,7 @@ public class CrystallizationGenerator
 				}
 				if (_r >= _cannonsLength)
 				{
-					asd.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonDown));
+					candidates.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonDown));
 				}
 			}
 			// Если справа от тайла пусто, то проверяем есть ли достаточно тайлов для полета ядра вправо.
@@ -650,7 +650,7 @@ public class CrystallizationGenerator
 				}
 				if (_r >= _cannonsLength)
 				{
-					asd.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonRight));
+					candidates.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonRight));
 				}
 			}
 			// Если слева от тайла пусто, то проверяем есть ли достаточно тайлов для полета ядра влево.
@@ -667,26 +667,26 @@ public class CrystallizationGenerator
 				}
 				if (_r >= _cannonsLength)
 				{
-					asd.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonLeft));
+					candidates.Add(new KeyValuePair<KeyValuePair<int, int>, AbstractTile.TileType>(tile, AbstractTile.TileType.CannonLeft));
 				}
 			}
 		}
 
 		int counter = 0;
-		while (asd.Count > 0 && counter < requiredCount)
+		while (candidates.Count > 0 && counter < requiredCount)
 		{
-			var tile = asd[UnityEngine.Random.Range(0, asd.Count)];
+			var tile = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			_tiles[tile.Key.Key, tile.Key.Value] = tile.Value;
-			asd.Remove(tile);
+			candidates.Remove(tile);
 
 
-			for (var i = 0; i < asd.Count; i++)
+			for (var i = 0; i < candidates.Count; i++)
 			{
-				row = asd[i].Key.Key;
-				col = asd[i].Key.Value;
+				row = candidates[i].Key.Key;
+				col = candidates[i].Key.Value;
 				if (row == tile.Key.Key || col == tile.Key.Value)
 				{
-					asd.RemoveAt(i);
+					candidates.RemoveAt(i);
 					i--;
 				}
 			}

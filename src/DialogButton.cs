@@ -22,27 +22,27 @@ public class DialogButton : KSlicedButton
 			this._icon.transform.parent = base.transform;
 			this._icon.SortingOrder = this.SortingOrder;
 			this._icon.gameObject.layer = base.Layer;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
+			string collection = string.Empty;
+			string sprite = string.Empty;
 			Vector3 position = new Vector3(0f, 0f, -1f);
 			switch (type)
 			{
 			case DialogButton.Type.Coins:
-				text3 = "coin";
-				text2 = "Atlases/Objects Data/Objects";
+				sprite = "coin";
+				collection = "Atlases/Objects Data/Objects";
 				break;
 			case DialogButton.Type.Present:
-				text3 = "present";
-				text2 = "Atlases/Dialogs Data/Dialogs";
+				sprite = "present";
+				collection = "Atlases/Dialogs Data/Dialogs";
 				position = new Vector3(DialogButton.SIZE.x / 2f - 60f, -5f, -1f);
 				break;
 			case DialogButton.Type.Video:
-				text3 = "video";
-				text2 = "Atlases/Dialogs Data/Dialogs";
+				sprite = "video";
+				collection = "Atlases/Dialogs Data/Dialogs";
 				position = new Vector3(-DialogButton.SIZE.x / 2f + 60f, -5f, -1f);
 				break;
 			}
-			this._icon.Load(text2, text3);
+			this._icon.Load(collection, sprite);
 			this._icon.Position = position;
 			if (cost >= 0)
 			{

@@ -82,10 +82,10 @@ public class DialogsPool
 		}
 		SceneController.Instance.TouchEnabled = false;
 		_camera.SetActive(true);
-		int num = TouchManager.Instance.Layers.IndexOf(_cameraLayer);
-		if (num > 0)
+		int index = TouchManager.Instance.Layers.IndexOf(_cameraLayer);
+		if (index > 0)
 		{
-			TouchManager.Instance.ChangeLayerIndex(num, 0);
+			TouchManager.Instance.ChangeLayerIndex(index, 0);
 		}
 		if (_priorityPool.Count > 0)
 		{

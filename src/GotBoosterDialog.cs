@@ -4,47 +4,47 @@ public class GotBoosterDialog : GotItPopup
 {
 	public static GotBoosterDialog CreateDialog(AbstractObject.ObjectType type, DialogHandler onClose, int count = 1, Color? backColour = null)
 	{
-		string text = string.Empty;
-		string text2 = "Booster.";
+		string icon = string.Empty;
+		string key = "Booster.";
 		switch (type)
 		{
 		case AbstractObject.ObjectType.Heart:
-			text = "LIFE";
-			text2 += "Heart";
+			icon = "LIFE";
+			key += "Heart";
 			break;
 		case AbstractObject.ObjectType.Sword:
-			text = "SWORD";
-			text2 += "Sword";
+			icon = "SWORD";
+			key += "Sword";
 			break;
 		case AbstractObject.ObjectType.Trap:
-			text = "TRAP";
-			text2 += "Trap";
+			icon = "TRAP";
+			key += "Trap";
 			break;
 		case AbstractObject.ObjectType.Bomb:
-			text = "BOMB";
-			text2 += "Bomb";
+			icon = "BOMB";
+			key += "Bomb";
 			break;
 		case AbstractObject.ObjectType.Rainbow:
-			text = "RAINBOW";
-			text2 += "Rainbow";
+			icon = "RAINBOW";
+			key += "Rainbow";
 			break;
 		case AbstractObject.ObjectType.SafeZone:
-			text = "SHIELD";
-			text2 += "Shield";
+			icon = "SHIELD";
+			key += "Shield";
 			break;
 		case AbstractObject.ObjectType.FreezBomb:
-			text = "FREEZE";
-			text2 += "Freeze";
+			icon = "FREEZE";
+			key += "Freeze";
 			break;
 		case AbstractObject.ObjectType.Coin:
-			text = "money";
-			text2 += "Coin";
+			icon = "money";
+			key += "Coin";
 			break;
 		}
-		string text3 = Help.GetText(text2 + ".Title");
-		string text4 = Help.GetText(text2 + ".Description");
-		GotBoosterDialog gotBoosterDialog = new GameObject(text3).AddComponent<GotBoosterDialog>();
-		gotBoosterDialog.Load(text3, text, text4, backColour);
+		string title = Help.GetText(key + ".Title");
+		string description = Help.GetText(key + ".Description");
+		GotBoosterDialog gotBoosterDialog = new GameObject(title).AddComponent<GotBoosterDialog>();
+		gotBoosterDialog.Load(title, icon, description, backColour);
 		gotBoosterDialog.AddCounter(count);
 		if (onClose != null)
 		{
@@ -64,7 +64,7 @@ public class GotBoosterDialog : GotItPopup
 			this._counter.Text = "x" + count.ToString();
 			this._counter.Load();
 			this._counter.transform.parent = base.transform;
-			this._counter.gameObject.layer = 8;
+			this._counter.gameObject.layer = Help.UI_LAYER;
 			this._counter.Position = this._art.Position + new Vector3(this._art.Size.x / 2f + 20f, -this._art.Size.y / 2f + 10f, -0.1f);
 		}
 	}

@@ -25,16 +25,16 @@ public class PlayerSkin
 	public PlayerSkin(params object[] bonuslist)
 	{
 		Bonus = new List<KeyValuePair<AbstractObject.ObjectType, int>>();
-		AbstractObject.ObjectType T = AbstractObject.ObjectType.Heart;
-		int TT = 0;
+		AbstractObject.ObjectType type = AbstractObject.ObjectType.Heart;
+		int count = 0;
 		for (int i = 0; i < bonuslist.Length; i++)
 		{
 			if (i % 2 == 0)
-				T = (AbstractObject.ObjectType)bonuslist[i];
+				type = (AbstractObject.ObjectType)bonuslist[i];
 			else
 			{
-				TT = (int)bonuslist[i];
-				Bonus.Add(new KeyValuePair<AbstractObject.ObjectType, int>(T, TT));
+				count = (int)bonuslist[i];
+				Bonus.Add(new KeyValuePair<AbstractObject.ObjectType, int>(type, count));
 			}
 		}
 	}

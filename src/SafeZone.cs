@@ -23,17 +23,16 @@ public class SafeZone : StaticObject
             new Vector3(tw+dx-pixelSize, th-pixelSize),
             new Vector3(tw-pixelSize, pixelSize-th)
         };
-        Color olor = Palette.SecurityYellow;
-        olor.a = 1.0f;
+        Color color = Palette.SecurityYellow;
+        color.a = 1.0f;
         _mesh.colors = new Color[]
         {
-            olor,olor,olor,olor
+            color,color,color,color
         };
         _mesh.triangles = new int[]{0,1,2,0,2,3};
         meshFilter.mesh = _mesh;
 
-        GameObject lightt = new GameObject("light");
-        _light = lightt.AddComponent<KSprite>();
+        _light = new GameObject("light").AddComponent<KSprite>();
         _light.transform.parent = this.transform;
         _light.Load("Atlases/Objects Data/Objects", "safe_light");
         _light.Position = new Vector3(25,16,-0.01f);

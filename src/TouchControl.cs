@@ -43,30 +43,30 @@ public class TouchControl : ActionWrapper
 				this.sprites.Add(component);
 			}
 		}
-		Transform transform = base.transform.FindChild("ArrowDown");
-		Transform transform2 = base.transform.FindChild("ArrowUp");
-		Transform transform3 = base.transform.FindChild("ArrowLeft");
-		Transform transform4 = base.transform.FindChild("ArrowRight");
-		this._downArrowSprite = transform.GetComponent<tk2dSprite>();
-		this._upArrowSprite = transform2.GetComponent<tk2dSprite>();
-		this._leftArrowSprite = transform3.GetComponent<tk2dSprite>();
-		this._rightArrowSprite = transform4.GetComponent<tk2dSprite>();
-		transform.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
+		Transform arrowDown = base.transform.FindChild("ArrowDown");
+		Transform arrowUp = base.transform.FindChild("ArrowUp");
+		Transform arrowLeft = base.transform.FindChild("ArrowLeft");
+		Transform arrowRight = base.transform.FindChild("ArrowRight");
+		this._downArrowSprite = arrowDown.GetComponent<tk2dSprite>();
+		this._upArrowSprite = arrowUp.GetComponent<tk2dSprite>();
+		this._leftArrowSprite = arrowLeft.GetComponent<tk2dSprite>();
+		this._rightArrowSprite = arrowRight.GetComponent<tk2dSprite>();
+		arrowDown.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
 		{
 			this.onMove(Direction.Down);
 			this.TapAnimation(this._downArrowSprite);
 		};
-		transform2.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
+		arrowUp.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
 		{
 			this.onMove(Direction.Up);
 			this.TapAnimation(this._upArrowSprite);
 		};
-		transform3.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
+		arrowLeft.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
 		{
 			this.onMove(Direction.Left);
 			this.TapAnimation(this._leftArrowSprite);
 		};
-		transform4.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
+		arrowRight.gameObject.AddComponent<TapGesture>().Tapped += delegate(object sender, EventArgs e)
 		{
 			this.onMove(Direction.Right);
 			this.TapAnimation(this._rightArrowSprite);
