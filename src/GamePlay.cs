@@ -189,9 +189,9 @@ public class GamePlay : ActionWrapper
         // Each factor stretches the sprite to cover the screen extents, plus 0.01 so it slightly
         // overshoots. The height ratio goes on Y and the width ratio on X; a 1136-high screen and
         // a 568-high sprite give 2.01.
-        float scale_x = srect.height / _fire_screen.Size.y+0.01F;
-        float scale_y = srect.width / _fire_screen.Size.x+0.01F;
-        _fire_screen.Scale=new Vector3(scale_y, scale_x, 1F);
+        float scale_y = srect.height / _fire_screen.Size.y+0.01F;
+        float scale_x = srect.width / _fire_screen.Size.x+0.01F;
+        _fire_screen.Scale=new Vector3(scale_x, scale_y, 1F);
         _fire_screen.Position = new Vector3(Help.ScreenCenter.x, Help.ScreenCenter.y, -30f);
         _fire_screen.Color = Palette.Transparent;
         _fire_screen.transform.parent = transform;

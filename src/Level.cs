@@ -584,14 +584,14 @@ public class Level : ActionWrapper
         if (endablePos.Count == 0)
             return;
         KeyValuePair<int, int> pos = endablePos[UnityEngine.Random.Range(0, endablePos.Count)];
-        int posX = pos.Key;
-        int posY = pos.Value;
+        int row = pos.Key;
+        int col = pos.Value;
 
-        Vector3 oldPosition = Tiles[posX, posY].Position;
-        Destroy(Tiles[posX, posY].gameObject);
-        Tiles[posX, posY] = CreateTile(AbstractTile.TileType.Door, posX, posY);
-        Tiles[posX, posY].Position = oldPosition;
-        StartCoroutine((Tiles[posX, posY] as DoorTile).AppearAnimation());
+        Vector3 oldPosition = Tiles[row, col].Position;
+        Destroy(Tiles[row, col].gameObject);
+        Tiles[row, col] = CreateTile(AbstractTile.TileType.Door, row, col);
+        Tiles[row, col].Position = oldPosition;
+        StartCoroutine((Tiles[row, col] as DoorTile).AppearAnimation());
     }
 
     public KeyValuePair<int, int> GetLastTile(Direction direction, int startRow, int startColumn)

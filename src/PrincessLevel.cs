@@ -105,13 +105,13 @@ internal class PrincessLevel : Level
     /// </summary>
     protected override void ActivateLift()
     {
-        int _colIndex = 5;
-        int _rowIndex = 3;
-        Vector3 _pos = Tiles[_colIndex, _rowIndex].Position;
-        Destroy(Tiles[_colIndex, _rowIndex].gameObject);
-        Tiles[_colIndex, _rowIndex] = CreateDoorTile(_colIndex, _rowIndex, true);
-        Tiles[_colIndex, _rowIndex].Position = _pos;
-        StartCoroutine((Tiles[_colIndex, _rowIndex] as DoorTile).AppearAnimation());
+        int _rowIndex = 5;
+        int _colIndex = 3;
+        Vector3 _pos = Tiles[_rowIndex, _colIndex].Position;
+        Destroy(Tiles[_rowIndex, _colIndex].gameObject);
+        Tiles[_rowIndex, _colIndex] = CreateDoorTile(_rowIndex, _colIndex, true);
+        Tiles[_rowIndex, _colIndex].Position = _pos;
+        StartCoroutine((Tiles[_rowIndex, _colIndex] as DoorTile).AppearAnimation());
     }
 
     /// <summary>
