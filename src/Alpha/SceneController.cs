@@ -241,8 +241,7 @@ public class SceneController : MonoBehaviour {
     public void ForEachRootGameObject(ICollection<GameObject> exlusions, ForEachRootGameObjectDelegate proc) {
         var excl = new string[] { "UnityFacebookSDKPlugin" };
         var objs = GameObject.FindObjectsOfType<Transform>();
-        foreach(var i in objs) {
-            var t = i;
+        foreach(var t in objs) {
             if(t != null && t.parent == null && t != this.transform && (t.gameObject.hideFlags & HideFlags.DontSave) == 0) {
                 if(exlusions != null && exlusions.Contains(t.gameObject))
                     continue;
