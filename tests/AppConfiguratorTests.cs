@@ -7,7 +7,7 @@ using System.Threading;
 using Xunit;
 
 namespace Tests {
-    // ---- J34 remote configuration, against the server stand-in (stubs/config_server.py)
+    // ---- remote configuration, against the server stand-in (stubs/config_server.py)
     public class AppConfiguratorTests {
         const string Served = "{\"AdMediator\":{\"from\":\"server\"}}";
 

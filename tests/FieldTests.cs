@@ -7,10 +7,10 @@ using OT = AbstractObject.ObjectType;
 
 namespace Tests
 {
-    /// <summary>J15-J21: what lies on the field. Each test resumes a game on a level it lays out.</summary>
-    public class FieldJobTests
+    /// <summary>What lies on the field. Each test resumes a game on a level it lays out.</summary>
+    public class FieldTests
     {
-        // A saved level in the game's own keys (jobs.md E). map: rows from row 0 (bottom) up, split
+        // A saved level in the game's own keys. map: rows from row 0 (bottom) up, split
         // by '/'; b Base, t Target, _ Empty, d Door, p Pitfall, ^ < v > cannons.
         static DataTree Field(string map, params (int r, int c, OT t)[] objects)
         {
@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_CoinsAddOneOrFiveWithThePiggyBankAndTheCounterFollows()
+        public void CoinsAddOneOrFiveWithThePiggyBankAndTheCounterFollows()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 1, OT.Coin), (0, 2, OT.Coin)), 0, 0);
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_FirstBoosterOfAKindGoesToTheBarAndPausesOnYouGotIt()
+        public void FirstBoosterOfAKindGoesToTheBarAndPausesOnYouGotIt()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 1, OT.Bomb), (0, 2, OT.Bomb)), 0, 0);
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_HeartGivesALifeAndSwordASwordOutsideTheBar()
+        public void HeartGivesALifeAndSwordASwordOutsideTheBar()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 1, OT.Heart), (0, 2, OT.Sword)), 0, 0, d => { d.MeetBooster(OT.Heart); d.MeetBooster(OT.Sword); });
@@ -140,7 +140,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_BombFromTheBarCountsDownThenKillsBotsAroundAndHurtsTheHeroNearby()
+        public void BombFromTheBarCountsDownThenKillsBotsAroundAndHurtsTheHeroNearby()
         {
             if (GameRun.Elsewhere(this)) return;
             // The bot at (2,0) is walled in by empty tiles, two rows above the bomb.
@@ -165,7 +165,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_BombAndTrapWarnWhereTheyCannotGoOrWhileOneWaits()
+        public void BombAndTrapWarnWhereTheyCannotGoOrWhileOneWaits()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 0, OT.Crack)), 0, 0, d => d.AddGift(OT.Bomb, 2));
@@ -182,7 +182,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_TrapKillsABotThatStepsOnItAndStays()
+        public void TrapKillsABotThatStepsOnItAndStays()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbb", (0, 3, OT.Bot)), 0, 1, d => d.AddGift(OT.Trap, 1));
@@ -198,7 +198,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_RainbowRepaintsFiveByFiveLessCornersThenChecksTheClear()
+        public void RainbowRepaintsFiveByFiveLessCornersThenChecksTheClear()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("tbbbt/bbbbb/bbbbb/bbbbb/tbbbb"), 2, 2, d => d.AddGift(OT.Rainbow, 2));
@@ -218,7 +218,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_FreezeStopsBotsCannonsAndButtonTrapsForFiveSeconds()
+        public void FreezeStopsBotsCannonsAndButtonTrapsForFiveSeconds()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbbbb/>bbbbb", (0, 1, OT.ButtonTrap), (0, 5, OT.Bot)), 0, 0, d => d.AddGift(OT.FreezBomb, 2));
@@ -241,7 +241,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_AFreezeCutShortByTheNextLevelLeavesTheNextOneItsFullFiveSeconds()
+        public void AFreezeCutShortByTheNextLevelLeavesTheNextOneItsFullFiveSeconds()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb/bbb/bbb"), 1, 1, d => { d.AddGift(OT.FreezBomb, 2); d.AddGift(OT.Rainbow, 1); });
@@ -263,7 +263,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_ShieldClearsCrackSpikesAndButtonTrapUnderItAndKeepsBotsOut()
+        public void ShieldClearsCrackSpikesAndButtonTrapUnderItAndKeepsBotsOut()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbb", (0, 1, OT.Crack), (0, 1, OT.Spikes), (0, 1, OT.ButtonTrap), (0, 3, OT.Bot)), 0, 1,
@@ -280,12 +280,12 @@ namespace Tests
         }
 
         [Fact]
-        public void J18_ASwordKillsABotElseTheBotIsKnockedBackAndTheHeroLosesALife()
+        public void ASwordKillsABotElseTheBotIsKnockedBackAndTheHeroLosesALife()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbbbb", (0, 1, OT.Bot), (0, 4, OT.Bot)), 0, 0, d => d.Lifes = 3);
             var first = At(0, 1, OT.Bot).Single();
-            var second = (Bot)At(0, 4, OT.Bot).Single();
+            var second = At(0, 4, OT.Bot).Single();
             Step("right");
             Assert.Equal((0, 3), (Data.Swords, Data.Lifes));
             Assert.DoesNotContain(first, Lv.ObjectsList);
@@ -302,7 +302,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_ACrackBecomesAPitfallOnceLeftAndAFallCostsALifeThenRespawns()
+        public void ACrackBecomesAPitfallOnceLeftAndAFallCostsALifeThenRespawns()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbb", (0, 1, OT.Crack)), 0, 0);
@@ -321,7 +321,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_SpikesRisingUnderTheHeroCostALife()
+        public void SpikesRisingUnderTheHeroCostALife()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 1, OT.Spikes)), 0, 0);
@@ -334,7 +334,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_AButtonTrapsBlockFallsAfterASecondAndHurtsOnlyAHeroStillThere()
+        public void AButtonTrapsBlockFallsAfterASecondAndHurtsOnlyAHeroStillThere()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbb", (0, 1, OT.ButtonTrap)), 0, 0, d => d.Lifes = 3);
@@ -351,7 +351,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_ACannonBallHitsTheHeroWhateverTheSword()
+        public void ACannonBallHitsTheHeroWhateverTheSword()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field(">bbb/bbbb"), 1, 2);
@@ -363,7 +363,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_ThePaintersTrailHurtsTheHeroThenFades()
+        public void ThePaintersTrailHurtsTheHeroThenFades()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbb", (0, 3, OT.PainterBot)), 0, 0);
@@ -377,7 +377,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J20_BotsStepEvery1_8sTowardsTheHeroTheDiagonalOneAslantButNotWhilePaused()
+        public void BotsStepEvery1_8sTowardsTheHeroTheDiagonalOneAslantButNotWhilePaused()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Field("bbbbb/bbbbb/bbbbb/bbbbb/bbbbb", (4, 0, OT.Bot), (4, 4, OT.DiagonalBot)), 0, 2);
@@ -404,7 +404,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_TheHeroLeavesByOneTeleportComesOutOfItsPairAndResumesThere()
+        public void TheHeroLeavesByOneTeleportComesOutOfItsPairAndResumesThere()
         {
             var path = GameRun.NewDataPath();
             GameRun.InFreshGame(this, nameof(TeleportAndQuit), path);
@@ -434,7 +434,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_ABotLeavesByOneTeleportAndComesOutOfItsPair()
+        public void ABotLeavesByOneTeleportAndComesOutOfItsPair()
         {
             if (GameRun.Elsewhere(this)) return;
             Play(Linked(Field("bb_bb/____b", (0, 0, OT.Bot), (0, 1, OT.Teleport), (0, 3, OT.Teleport)), 1, 3), 0, 4);

@@ -15,8 +15,8 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Jobs of the start and the menus (issue 7): J1-J9, J2/J31 behind their date check, J32 (reminder times under a fake clock, outside the event).</summary>
-    public class MenuJobTests
+    /// <summary>The start and the menus, the seasonal event behind its date check, and reminder times under a fake clock (outside the event).</summary>
+    public class MenuTests
     {
         const string MedalsButton = "tap 256 1036", SkinsButton = "tap 384 1036", OptionsButton = "tap 512 1036";
 
@@ -25,7 +25,7 @@ namespace Tests
             return screen.Split('\n').FirstOrDefault(l => l.Contains(part));
         }
 
-        // ---- J1 start
+        // ---- start
 
         public void FirstStart(string dataPath)
         {
@@ -81,7 +81,7 @@ namespace Tests
             Assert.NotNull(Alpha.SceneController.Instance);
         }
 
-        // ---- J3 run from the main page
+        // ---- run from the main page
 
         [Fact]
         public void TapOnMainPageHopsTheHeroAwayThenSlidesToGameplay()
@@ -101,7 +101,7 @@ namespace Tests
             Assert.Contains("sprite control ", GameRun.Screen());
         }
 
-        // ---- J4 timed gift
+        // ---- timed gift
 
         [Fact]
         public void GiftAfterNinetyMinutesWigglesAndClosingItsDialogAddsTheGift()
@@ -151,7 +151,7 @@ namespace Tests
             Assert.Equal(3, bomb.Counter());
         }
 
-        // ---- J5 leaderboard
+        // ---- leaderboard
 
         class RecordingGameCenter : uxGameCenterManager_NA
         {
@@ -173,7 +173,7 @@ namespace Tests
             Assert.Contains("tap to start", GameRun.Screen());
         }
 
-        // ---- J6 medals
+        // ---- medals
 
         [Fact]
         public void MedalsPageShowsBestScoreAndEarnedMedalsAndBackReturns()
@@ -197,7 +197,7 @@ namespace Tests
             Assert.Contains("tap to start", GameRun.Screen());
         }
 
-        // ---- J7 skins
+        // ---- skins
 
         [Fact]
         public void ChosenUnlockedSkinIsTheHeroInMenuAndPlayLockedOneIsNotChosen()
@@ -231,7 +231,7 @@ namespace Tests
             Assert.Equal("ColorMage(Clone)", GamePlay.Instance.Player.name);
         }
 
-        // ---- J8 options
+        // ---- options
 
         public void ToggleSoundAndMusicOff(string dataPath)
         {
@@ -282,7 +282,7 @@ namespace Tests
             Assert.DoesNotContain("modalCamera", GameRun.Screen());
         }
 
-        // ---- J9 back key
+        // ---- back key
 
         [Fact]
         public void BackClosesTheTopDialogAndReturnsFromMedalsAndSkinsPages()
@@ -304,7 +304,7 @@ namespace Tests
             Assert.DoesNotContain("SkinTitle", GameRun.Screen());
         }
 
-        // ---- J2, J31 seasonal event, and J32 reminder times under a fake clock (outside the event)
+        // ---- seasonal event, and reminder times under a fake clock (outside the event)
 
         /// <summary>
         /// Runs the built start (Example.dll) under faketime at the given local time with the
@@ -369,7 +369,7 @@ namespace Tests
             Assert.Contains("LocalNotifications: scheduled 'idle' at " + remindAt + ": Hey! Come back to the tower!", log);
         }
 
-        // ---- J32 reminder
+        // ---- reminder
 
         public void PauseAndResume(string dataPath)
         {

@@ -10,8 +10,8 @@ using Obj = AbstractObject.ObjectType;
 
 namespace Tests
 {
-    /// <summary>Jobs J10-J14 and J33: level start, moves, clearing a layer, top panel, pause, save and resume.</summary>
-    public class PlayJobTests
+    /// <summary>Level start, moves, clearing a layer, top panel, pause, save and resume.</summary>
+    public class PlayTests
     {
         const string Up = "swipe 320 500 320 650", Down = "swipe 320 650 320 500";
         const string Right = "swipe 250 500 400 500", Left = "swipe 400 500 250 500";
@@ -70,7 +70,7 @@ namespace Tests
                 .Select(l => float.Parse(l.Split('(')[1].Split(',')[0], System.Globalization.CultureInfo.InvariantCulture)).ToList();
         }
 
-        // J10: level 0 of the first session is the StartLevel tutorial with its two hints.
+        // Level 0 of the first session is the StartLevel tutorial with its two hints.
         [Fact]
         public void FirstSessionStartsTheTutorialLevelPausedWithItsHints()
         {
@@ -96,7 +96,7 @@ namespace Tests
             Assert.True(GamePlay.Instance.OnPause);
         }
 
-        // J10: past the tutorial a level is generated for CurrentLevel when none is saved; the hero
+        // Past the tutorial a level is generated for CurrentLevel when none is saved; the hero
         // stands on its start cell, repainted, and nothing moves before the first move.
         [Fact]
         public void LaterStartGeneratesTheCurrentLevelAndWaitsForTheFirstMove()
@@ -119,7 +119,7 @@ namespace Tests
             Assert.Equal(cells, bots.Select(b => b.Row + "," + b.Column).ToList());
         }
 
-        // J10: sizes, hazards and bots grow by bands of the level; level 0 is fixed.
+        // Sizes, hazards and bots grow by bands of the level; level 0 is fixed.
         [Fact]
         public void GeneratedLevelsGrowWithTheLevel()
         {
@@ -165,7 +165,7 @@ namespace Tests
             Assert.Null(gen.GenerateStore().GetNode("Teleports"));
         }
 
-        // J11: a swipe below the top panel or a tap on an arrow moves the hero one tile and repaints it.
+        // A swipe below the top panel or a tap on an arrow moves the hero one tile and repaints it.
         [Fact]
         public void SwipeOrArrowMovesTheHeroOneTileAndRepaintsIt()
         {
@@ -188,7 +188,7 @@ namespace Tests
             Assert.Equal("1,2", Cell());
         }
 
-        // J11: moves off the map, onto empty or cannon tiles, an armed bomb or the princess are
+        // Moves off the map, onto empty or cannon tiles, an armed bomb or the princess are
         // refused; at most four moves wait behind the one being made.
         [Fact]
         public void RefusedMovesAndTheQueueOfFour()
@@ -217,7 +217,7 @@ namespace Tests
             Assert.Equal("2,8", Cell());
         }
 
-        // J12: with no base tile left a door opens on the top edge; Up on it slides in the next
+        // With no base tile left a door opens on the top edge; Up on it slides in the next
         // level, labelled CurrentLevel+1, and saves it.
         [Fact]
         public void ClearingTheLayerOpensADoorAndUpLeadsToTheNextLevel()
@@ -240,7 +240,7 @@ namespace Tests
             Assert.True(GamePlay.Instance.Control.isEnabled);
         }
 
-        // J12: a store (label S) follows an odd level above 2 and is left by Up on its dark door;
+        // A store (label S) follows an odd level above 2 and is left by Up on its dark door;
         // other levels lead straight to the next one.
         [Fact]
         public void AStoreFollowsAnOddLevelAboveTwo()
@@ -268,7 +268,7 @@ namespace Tests
             Assert.Equal("text \"5\" (1,1,1,1)", Shown("SceneRoot/TopPanel/LevelLabel/Label"));
         }
 
-        // J13: the coin counter follows GameData.Coins; the level circle; hearts and swords in a
+        // The coin counter follows GameData.Coins; the level circle; hearts and swords in a
         // row centred on the screen, at most 12 split in proportion.
         [Fact]
         public void TopPanelShowsCoinsLevelHeartsAndSwords()
@@ -300,7 +300,7 @@ namespace Tests
             Assert.All(IconsX("HeartIcon").Concat(IconsX("SwordIcon")), x => Assert.InRange(x, 30, 610));
         }
 
-        // J14: the pause button opens Pause (sound, music, RESUME); the game stays paused until the
+        // The pause button opens Pause (sound, music, RESUME); the game stays paused until the
         // next move, and bots, cannons and spikes wait meanwhile.
         [Fact]
         public void PauseOpensItsDialogAndEverythingWaitsUntilTheNextMove()
@@ -342,7 +342,7 @@ namespace Tests
             Assert.Contains(Host.Sounds, s => s.Contains("cannon_fire"));
         }
 
-        // J33: pause and quit write sessionData and playersData; the next start resumes the saved
+        // Pause and quit write sessionData and playersData; the next start resumes the saved
         // level, place, coins, lives, swords and boosters.
         [Fact]
         public void QuitSavesAndTheNextStartResumes()

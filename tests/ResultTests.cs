@@ -7,10 +7,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J26-J30, J35, J36: the Result page after a game over, TRY AGAIN with its offers, SHARE,
+    /// The Result page after a game over, TRY AGAIN with its offers, SHARE,
     /// the bundle and piggy offers, the rewarded video button and the in-app purchase buttons.
     /// </summary>
-    public class ResultJobTests
+    public class ResultTests
     {
         const string TryAgain = "tap 320 150", Share = "tap 320 300", BundleIcon = "tap 615 50";
         const string OfferButton = "tap 320 540", CloseOffer = "tap 531 898";
@@ -38,8 +38,6 @@ namespace Tests
         {
             return text.Split('\n').Count(l => l.Contains(part));
         }
-
-        // J26
 
         [Fact]
         public void GameOverShowsTheResultPageAndResetsTheRun()
@@ -135,7 +133,7 @@ namespace Tests
             GameRun.InFreshGame(this, nameof(SkinBadge), 45, 39, false);
         }
 
-        // J27, J29 and J30 (the sale offers)
+        // TRY AGAIN and the sale offers
 
         public void TryAgainAfter(int sessions, bool piggy, bool bundle, bool rated, string offer)
         {
@@ -192,7 +190,7 @@ namespace Tests
             Assert.True(InGameplay());
         }
 
-        // J28
+        // SHARE
 
         static int Gifts()
         {
@@ -227,7 +225,7 @@ namespace Tests
             Assert.DoesNotContain("ShareButton/Icon", page);
         }
 
-        // J29 from the icon, J36 without a store
+        // The bundle offer from its icon, without a store
 
         [Fact]
         public void BundleIconOpensTheBundleOfferWhosePriceReadsNotAvailable()
@@ -262,7 +260,7 @@ namespace Tests
             Assert.NotNull(Object.FindObjectOfType<ResultController>());
         }
 
-        // J36 with a store that only the tests stand in
+        // With a store that only the tests stand in
 
         [Fact]
         public void BoughtBundleIsGrantedAtTheNextGameplayStart()
@@ -324,8 +322,6 @@ namespace Tests
             GameRun.Run("wait 5");
             Assert.DoesNotContain("Message/", GameRun.Screen());
         }
-
-        // J35
 
         [Fact]
         public void VideoButtonWaitsForAnAdThenPlaysItAndClosesAsPositive()

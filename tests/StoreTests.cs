@@ -5,11 +5,11 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J22 store level, J23 revive offer, J24 death, J25 princess level. A run starts on the
+    /// The store level, the revive offer, death and the princess level. A run starts on the
     /// first level's fixed layout (Sessions 1 skips the tutorial): pits at (3,0) and (2,2), door
     /// spot (4,2) once every tile is painted.
     /// </summary>
-    public class StoreJobTests
+    public class StoreTests
     {
         const string Up = "swipe 320 300 320 500", Down = "swipe 320 500 320 300",
             Left = "swipe 420 300 220 300", Right = "swipe 220 300 420 300";
@@ -66,7 +66,6 @@ namespace Tests
             return Object.FindObjectOfType<ResultController>() != null && Object.FindObjectOfType<GamePlay>() == null;
         }
 
-        // J22
         [Fact]
         public void ClearingAnOddLevelOpensTheStoreWhereAVideoPaysForABoosterAndTheDoorLeadsOn()
         {
@@ -102,7 +101,7 @@ namespace Tests
             Assert.Matches(Shows("LevelLabel/Label", "text \"5\""), GameRun.Screen());
         }
 
-        // J22: booster for 10 coins, out of reach below 10, the like heart, the portal, MORE GOLD,
+        // Booster for 10 coins, out of reach below 10, the like heart, the portal, MORE GOLD,
         // the inert booster bar.
         [Fact]
         public void StoreItemsAreSoldForCoinsALikeOrAPortalCheckpoint()
@@ -160,7 +159,6 @@ namespace Tests
             Assert.Equal((int)AbstractObject.ObjectType.Rainbow, checkpoint.GetInt32("Boosters.0.Type", -1));
         }
 
-        // J23
         [Fact]
         public void LosingTheLastLifeFromLevelThreeOffersARevivePaidByVideo()
         {
@@ -179,7 +177,7 @@ namespace Tests
             Assert.False(Dead());
         }
 
-        // J23: 30 coins pay; too few coins leave only the video; closing ends in death.
+        // 30 coins pay; too few coins leave only the video; closing ends in death.
         [Theory]
         [InlineData(30, true)]
         [InlineData(29, false)]
@@ -200,7 +198,7 @@ namespace Tests
             Assert.Equal(!paid, Dead());
         }
 
-        // J23: the offer needs level 3 or above and no revive on this level or the one before.
+        // The offer needs level 3 or above and no revive on this level or the one before.
         [Theory]
         [InlineData(2, 0, false)]
         [InlineData(5, 5, false)]
@@ -217,7 +215,7 @@ namespace Tests
             Assert.Equal(!offered, Dead());
         }
 
-        // J24, and the death's input gate: swipes during the death do not move the hero. On level
+        // Death, and the death's input gate: swipes during the death do not move the hero. On level
         // 2 (seed 1) the bot reaches the idle hero, who has no sword and one life left.
         [Fact]
         public void DeathWithAPortalCheckpointRisesAgainInAStoreWithTheSavedCounters()
@@ -260,7 +258,6 @@ namespace Tests
             Assert.Equal(2, Hero.Column);
         }
 
-        // J24
         [Fact]
         public void DeathWithoutCheckpointFadesPlaysTheFailSoundAndSlidesToResult()
         {
@@ -275,7 +272,6 @@ namespace Tests
             Assert.True(Dead());
         }
 
-        // J25
         [Fact]
         public void PrincessLevelMeetsTheHeroWithHeartsThenItsDoorLeadsToAStoreAndLevelFifty()
         {
@@ -304,7 +300,7 @@ namespace Tests
             GameRun.Run("wait 1");
             Assert.True(Level.isStore);
             Assert.Equal(49, GameData.Instance.CurrentLevel);
-            // J22: once liked, the heart at (2,0) costs coins; a piggy bank owner gets no MORE GOLD.
+            // Once liked, the heart at (2,0) costs coins; a piggy bank owner gets no MORE GOLD.
             Assert.IsType<BoosterForCoin>(Assert.Single(Level.GetObjectList(2, 0)));
             Assert.DoesNotContain("MORE GOLD", GameRun.Screen());
             Moves(Up, Up);
