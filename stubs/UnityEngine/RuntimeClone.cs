@@ -34,7 +34,7 @@ namespace UnityEngine {
                 RuntimeCore.ResumeAwake();
             }
             RuntimeCore.AwakeTree(root);
-            return go != null ? root : (Object)map[comp];
+            return go != null ? root : map[comp];
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map) {

@@ -31,8 +31,7 @@ namespace UnityEngine {
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         // Callers ask for GameObjects and components of existing prefabs, texts and placeholders.
-        public static Object Load(string path, Type systemTypeInstance) {
-            var type = systemTypeInstance;
+        public static Object Load(string path, Type type) {
             bool isComponent = typeof(Component).IsAssignableFrom(type);
             if(type == typeof(GameObject) || isComponent) {
                 var prefab = LoadPrefab(path);

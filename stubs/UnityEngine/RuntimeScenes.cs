@@ -108,10 +108,8 @@ namespace UnityEngine {
             }
             // Awake on what the build made, once all of it exists (roots in creation order).
             foreach(var go in RuntimeCore.LiveObjects())
-                if(!before.Contains(go) && !go.rtDestroyed) {
-                    var root = go.rtTransform.root.rtGo;
-                    RuntimeCore.AwakeTree(root);
-                }
+                if(!before.Contains(go) && !go.rtDestroyed)
+                    RuntimeCore.AwakeTree(go.rtTransform.root.rtGo);
         }
     }
 }
